@@ -1,0 +1,29 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace VellaZa
+{
+    /// <summary>
+    /// Interaction logic for Launch.xaml
+    /// </summary>
+    public partial class Launch : Window
+    {
+        public Launch()
+        {
+            InitializeComponent();
+            if (Properties.Settings.Default.Loginkey.Length > 5)
+            {
+                DbConnection objSql = new DbConnection(1);
+                MainWindow mainWindow = new MainWindow(null, 0);
+                mainWindow.Show();
+                this.Close();
+            }
+            else
+            {
+                Login login = new Login();
+                login.Show();
+                this.Close();
+            }
+        }
+    }
+}

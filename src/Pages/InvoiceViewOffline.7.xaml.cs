@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace VellaZa.Pages
+{
+    public partial class InvoiceViewOffline : Window
+    {
+    }
+}
