@@ -8,7 +8,7 @@ namespace VellaZa
 {
     public class CommonFunction
     {
-        public static string BASE = "https://pos-api.example/";
+        public static string BASE = Properties.Settings.Default.ApiBase;
         public static string BASE_URL = BASE + "WindowPOSApi/";
         private static Regex ValidGSTRegex = CreateValidGSTRegex();
         private static Regex ValidEmailRegex = CreateValidEmailRegex();

@@ -701,13 +701,13 @@ namespace VellaZa
         {
             // The string passed to OrderHistory picks what it lists. The same window serves three
             // buttons with "10", "31" and "8".
-            var MainWindow = new VellaZa.Pages.OrderHistory("10");
+            var MainWindow = new VellaZa.Pages.StockTransferInwards("10");
             MainWindow.Show();
             Close();
         }
         private void Button_Click_OpenProformaHistory(object sender, RoutedEventArgs e)
         {
-            var MainWindow = new VellaZa.Pages.OrderHistory("31");
+            var MainWindow = new VellaZa.Pages.StockTransferInwards("31");
             MainWindow.Show();
             Close();
         }
@@ -719,7 +719,7 @@ namespace VellaZa
         }
         private void Button_Click_OpenOrderHistory(object sender, RoutedEventArgs e)
         {
-            var MainWindow = new VellaZa.Pages.OrderHistory("8");
+            var MainWindow = new VellaZa.Pages.StockTransferInwards("8");
             MainWindow.Show();
             Close();
         }
@@ -751,7 +751,7 @@ namespace VellaZa
         {
             try
             {
-                var MainWindow = new VellaZa.Pages.CashInHand();
+                var MainWindow = new VellaZa.Pages.CashLedger();
                 MainWindow.Show();
                 Close();
             }

@@ -896,13 +896,13 @@ namespace VellaZa
         {
             // The string passed to OrderHistory selects which history is listed; "10", "31" and
             // "8" open different screens through the same page.
-            Pages.OrderHistory ware = new Pages.OrderHistory("10");
+            Pages.StockTransferInwards ware = new Pages.StockTransferInwards("10");
             ware.Show();
             this.Close();
         }
         private void Button_Click_OpenProformaHistory(object sender, RoutedEventArgs e)
         {
-            Pages.OrderHistory ware = new Pages.OrderHistory("31");
+            Pages.StockTransferInwards ware = new Pages.StockTransferInwards("31");
             ware.Show();
             this.Close();
         }
@@ -917,7 +917,7 @@ namespace VellaZa
         }
         private void Button_Click_OpenOrderHistory(object sender, RoutedEventArgs e)
         {
-            Pages.OrderHistory ware = new Pages.OrderHistory("8");
+            Pages.StockTransferInwards ware = new Pages.StockTransferInwards("8");
             ware.Show();
             this.Close();
         }
@@ -951,7 +951,7 @@ namespace VellaZa
         {
             try
             {
-                Pages.CashInHand cash = new Pages.CashInHand();
+                Pages.CashLedger cash = new Pages.CashLedger();
                 cash.Show();
                 this.Close();
             }

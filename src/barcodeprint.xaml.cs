@@ -50,7 +50,7 @@ namespace VellaZa
         {
             // The string passed to OrderHistory selects the list shown; "10" matches the "Order"
             // code in saleInvoiceType.
-            Pages.OrderHistory orderHistory = new Pages.OrderHistory("10");
+            Pages.StockTransferInwards orderHistory = new Pages.StockTransferInwards("10");
             orderHistory.Show();
             Close();
         }
@@ -58,7 +58,7 @@ namespace VellaZa
         private void Button_Click_OpenProformaHistory(object sender, RoutedEventArgs e)
         {
             // "5" matches a "Proforma Invoice" code in saleInvoiceType.
-            Pages.OrderHistory orderHistory = new Pages.OrderHistory("5");
+            Pages.StockTransferInwards orderHistory = new Pages.StockTransferInwards("5");
             orderHistory.Show();
             Close();
         }
@@ -73,7 +73,7 @@ namespace VellaZa
         private void Button_Click_OpenOrderHistory(object sender, RoutedEventArgs e)
         {
             // "8" matches a "Tax Invoice" code in saleInvoiceType.
-            Pages.OrderHistory orderHistory = new Pages.OrderHistory("8");
+            Pages.StockTransferInwards orderHistory = new Pages.StockTransferInwards("8");
             orderHistory.Show();
             Close();
         }

@@ -215,7 +215,7 @@ namespace VellaZa.Pages
         {
             try
             {
-                CashInHand performanceReport = new CashInHand();
+                CashLedger performanceReport = new CashLedger();
                 performanceReport.Show();
                 this.Close();
             }
@@ -229,13 +229,13 @@ namespace VellaZa.Pages
         {
             // OrderHistory takes its kind as a string code: "10" here for orders, "31" for
             // proforma, "8" for order history.
-            OrderHistory orderHistory = new OrderHistory("10");
+            StockTransferInwards orderHistory = new StockTransferInwards("10");
             orderHistory.Show();
             this.Close();
         }
         private void Button_Click_OpenProformaHistory(object sender, RoutedEventArgs e)
         {
-            OrderHistory orderHistory = new OrderHistory("31");
+            StockTransferInwards orderHistory = new StockTransferInwards("31");
             orderHistory.Show();
             this.Close();
         }
@@ -248,7 +248,7 @@ namespace VellaZa.Pages
         }
         private void Button_Click_OpenOrderHistory(object sender, RoutedEventArgs e)
         {
-            OrderHistory orderHistory = new OrderHistory("8");
+            StockTransferInwards orderHistory = new StockTransferInwards("8");
             orderHistory.Show();
             this.Close();
         }

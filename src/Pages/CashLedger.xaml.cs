@@ -15,6 +15,9 @@ namespace VellaZa.Pages {
         DbConnection objSql;
         BackgroundWorker backgroundWorker1;
         ListViewItem oldItem;
+        /// <summary>The cash in hand of this month so far, the range the bill lists default to.</summary>
+        public CashLedger() : this(string.Format("{0:01-MMM-yyyy}", System.DateTime.Now), string.Format("{0:dd-MMM-yyyy}", System.DateTime.Now)) {
+        }
         public CashLedger(string fromDate,string toDate) {
             InitializeComponent();
             objSql=new DbConnection(0);
@@ -150,19 +153,19 @@ namespace VellaZa.Pages {
         }
         void Button_Click_OpenCash(object sender,RoutedEventArgs e) {
             try {
-                CashInHand cashInHand=new CashInHand();
+                CashLedger cashInHand=new CashLedger();
                 cashInHand.Show();
                 Close();
             } catch(Exception) {
             }
         }
         void Button_Click_OpenOrder(object sender,RoutedEventArgs e) {
-            OrderHistory orderHistory=new OrderHistory("10");
+            StockTransferInwards orderHistory=new StockTransferInwards("10");
             orderHistory.Show();
             Close();
         }
         void Button_Click_OpenProformaHistory(object sender,RoutedEventArgs e) {
-            OrderHistory orderHistory=new OrderHistory("31");
+            StockTransferInwards orderHistory=new StockTransferInwards("31");
             orderHistory.Show();
             Close();
         }
@@ -173,7 +176,7 @@ namespace VellaZa.Pages {
             Close();
         }
         void Button_Click_OpenOrderHistory(object sender,RoutedEventArgs e) {
-            OrderHistory orderHistory=new OrderHistory("8");
+            StockTransferInwards orderHistory=new StockTransferInwards("8");
             orderHistory.Show();
             Close();
         }

@@ -430,7 +430,7 @@ namespace VellaZa.Pages
         {
             try
             {
-                CashInHand sec = new CashInHand();
+                CashLedger sec = new CashLedger();
                 sec.Show();
                 this.Close();
             }
@@ -440,13 +440,13 @@ namespace VellaZa.Pages
         }
         private void Button_Click_OpenOrder(object sender, RoutedEventArgs e)
         {
-            OrderHistory sec = new OrderHistory("10");
+            StockTransferInwards sec = new StockTransferInwards("10");
             sec.Show();
             this.Close();
         }
         private void Button_Click_OpenProformaHistory(object sender, RoutedEventArgs e)
         {
-            OrderHistory sec = new OrderHistory("31");
+            StockTransferInwards sec = new StockTransferInwards("31");
             sec.Show();
             this.Close();
         }
@@ -458,7 +458,7 @@ namespace VellaZa.Pages
         }
         private void Button_Click_OpenOrderHistory(object sender, RoutedEventArgs e)
         {
-            OrderHistory sec = new OrderHistory("8");
+            StockTransferInwards sec = new StockTransferInwards("8");
             sec.Show();
             this.Close();
         }

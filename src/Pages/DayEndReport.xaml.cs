@@ -228,7 +228,7 @@ namespace VellaZa.Pages
         {
             try
             {
-                CashInHand os = new CashInHand();
+                CashLedger os = new CashLedger();
                 os.Show();
                 this.Close();
             }
@@ -239,7 +239,7 @@ namespace VellaZa.Pages
         private void Button_Click_OpenOrder(object sender, RoutedEventArgs e)
         {
             var rt = "10";
-            OrderHistory os = new OrderHistory(rt);
+            StockTransferInwards os = new StockTransferInwards(rt);
             os.Show();
             this.Close();
 
@@ -248,7 +248,7 @@ namespace VellaZa.Pages
         private void Button_Click_OpenProformaHistory(object sender, RoutedEventArgs e)
         {
             var rt = "31";
-            OrderHistory os = new OrderHistory(rt);
+            StockTransferInwards os = new StockTransferInwards(rt);
             os.Show();
             this.Close();
 
@@ -266,7 +266,7 @@ namespace VellaZa.Pages
         private void Button_Click_OpenOrderHistory(object sender, RoutedEventArgs e)
         {
             var rt = "8";
-            OrderHistory os = new OrderHistory(rt);
+            StockTransferInwards os = new StockTransferInwards(rt);
             os.Show();
             this.Close();
 

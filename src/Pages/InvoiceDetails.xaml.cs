@@ -2075,7 +2075,7 @@ namespace VellaZa.Pages
         {
             try
             {
-                CashInHand newWindow = new CashInHand();
+                CashLedger newWindow = new CashLedger();
                 newWindow.Show();
                 this.Close();
             }
@@ -2090,13 +2090,13 @@ namespace VellaZa.Pages
         /// </summary>
         private void Button_Click_OpenOrder(object sender, RoutedEventArgs e)
         {
-            OrderHistory newWindow = new OrderHistory("10");
+            StockTransferInwards newWindow = new StockTransferInwards("10");
             newWindow.Show();
             this.Close();
         }
         private void Button_Click_OpenProformaHistory(object sender, RoutedEventArgs e)
         {
-            OrderHistory newWindow = new OrderHistory("31");
+            StockTransferInwards newWindow = new StockTransferInwards("31");
             newWindow.Show();
             this.Close();
         }
@@ -2109,7 +2109,7 @@ namespace VellaZa.Pages
         }
         private void Button_Click_OpenOrderHistory(object sender, RoutedEventArgs e)
         {
-            OrderHistory newWindow = new OrderHistory("8");
+            StockTransferInwards newWindow = new StockTransferInwards("8");
             newWindow.Show();
             this.Close();
         }

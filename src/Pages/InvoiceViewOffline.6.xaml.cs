@@ -386,7 +386,7 @@ namespace VellaZa.Pages
         {
             try
             {
-                Pages.CashInHand window = new Pages.CashInHand();
+                Pages.CashLedger window = new Pages.CashLedger();
                 window.Show();
                 this.Close();
             }
@@ -398,13 +398,13 @@ namespace VellaZa.Pages
         {
             // The orders, proforma and order-history handlers differ only in the string passed to
             // OrderHistory.
-            Pages.OrderHistory window = new Pages.OrderHistory("10");
+            Pages.StockTransferInwards window = new Pages.StockTransferInwards("10");
             window.Show();
             this.Close();
         }
         private void Button_Click_OpenProformaHistory(object sender, RoutedEventArgs e)
         {
-            Pages.OrderHistory window = new Pages.OrderHistory("31");
+            Pages.StockTransferInwards window = new Pages.StockTransferInwards("31");
             window.Show();
             this.Close();
         }
@@ -416,7 +416,7 @@ namespace VellaZa.Pages
         }
         private void Button_Click_OpenOrderHistory(object sender, RoutedEventArgs e)
         {
-            Pages.OrderHistory window = new Pages.OrderHistory("8");
+            Pages.StockTransferInwards window = new Pages.StockTransferInwards("8");
             window.Show();
             this.Close();
         }

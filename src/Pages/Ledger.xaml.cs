@@ -50,19 +50,19 @@ namespace VellaZa.Pages
         {
             // The string passed to OrderHistory picks which kind of order list it shows; each tile
             // here passes a different code.
-            OrderHistory Window4 = new OrderHistory("29");
+            StockTransferInwards Window4 = new StockTransferInwards("29");
             Window4.Show();
             this.Close();
         }
         private void Button_Click_OpenOrderProforma(object sender, RoutedEventArgs e)
         {
-            OrderHistory Window4 = new OrderHistory("5");
+            StockTransferInwards Window4 = new StockTransferInwards("5");
             Window4.Show();
             this.Close();
         }
         private void Button_Click_OpenOrderpurchasereturn(object sender, RoutedEventArgs e)
         {
-            OrderHistory Window4 = new OrderHistory("18");
+            StockTransferInwards Window4 = new StockTransferInwards("18");
             Window4.Show();
             this.Close();
         }
@@ -76,7 +76,7 @@ namespace VellaZa.Pages
         {
             try
             {
-                CashInHand Window11 = new CashInHand();
+                CashLedger Window11 = new CashLedger();
                 Window11.Show();
                 this.Close();
             }
@@ -87,13 +87,13 @@ namespace VellaZa.Pages
         }
         private void Button_Click_OpenOrder(object sender, RoutedEventArgs e)
         {
-            OrderHistory Window4 = new OrderHistory("10");
+            StockTransferInwards Window4 = new StockTransferInwards("10");
             Window4.Show();
             this.Close();
         }
         private void Button_Click_OpenProformaHistory(object sender, RoutedEventArgs e)
         {
-            OrderHistory Window4 = new OrderHistory("31");
+            StockTransferInwards Window4 = new StockTransferInwards("31");
             Window4.Show();
             this.Close();
         }
@@ -107,13 +107,13 @@ namespace VellaZa.Pages
         }
         private void Button_Click_OpenOrderHistory(object sender, RoutedEventArgs e)
         {
-            OrderHistory Window4 = new OrderHistory("8");
+            StockTransferInwards Window4 = new StockTransferInwards("8");
             Window4.Show();
             this.Close();
         }
         private void Button_Click_OpenOrderstocktransferoutwoords(object sender, RoutedEventArgs e)
         {
-            OrderHistory Window4 = new OrderHistory("270");
+            StockTransferInwards Window4 = new StockTransferInwards("270");
             Window4.Show();
             this.Close();
         }

@@ -393,7 +393,7 @@ namespace VellaZa.Pages
         {
             try
             {
-                CashInHand cashIn = new CashInHand();
+                CashLedger cashIn = new CashLedger();
                 cashIn.Show();
                 this.Close();
             }
@@ -407,13 +407,13 @@ namespace VellaZa.Pages
         {
             // The string argument picks which history the OrderHistory window shows; each menu
             // entry passes its own code.
-            OrderHistory HHistory = new OrderHistory("10");
+            StockTransferInwards HHistory = new StockTransferInwards("10");
             HHistory.Show();
             this.Close();
         }
         private void Button_Click_OpenProformaHistory(object sender, RoutedEventArgs e)
         {
-            OrderHistory HHistory = new OrderHistory("31");
+            StockTransferInwards HHistory = new StockTransferInwards("31");
             HHistory.Show();
             this.Close();
         }
@@ -426,7 +426,7 @@ namespace VellaZa.Pages
 
         private void Button_Click_OpenOrderHistory(object sender, RoutedEventArgs e)
         {
-            OrderHistory HHistory = new OrderHistory("8");
+            StockTransferInwards HHistory = new StockTransferInwards("8");
             HHistory.Show();
             this.Close();
         }

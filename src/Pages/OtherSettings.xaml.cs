@@ -151,7 +151,7 @@ namespace VellaZa.Pages
         {
             try
             {
-                CashInHand o = new CashInHand();
+                CashLedger o = new CashLedger();
 
                 o.Show();
                 this.Close();
@@ -163,7 +163,7 @@ namespace VellaZa.Pages
         }
         private void Button_Click_OpenOrder(object sender, RoutedEventArgs e)
         {
-            OrderHistory o = new OrderHistory("10");
+            StockTransferInwards o = new StockTransferInwards("10");
 
             o.Show();
             this.Close();
@@ -171,7 +171,7 @@ namespace VellaZa.Pages
 
         private void Button_Click_OpenProformaHistory(object sender, RoutedEventArgs e)
         {
-            OrderHistory o = new OrderHistory("31");
+            StockTransferInwards o = new StockTransferInwards("31");
 
             o.Show();
             this.Close();
@@ -189,7 +189,7 @@ namespace VellaZa.Pages
 
         private void Button_Click_OpenOrderHistory(object sender, RoutedEventArgs e)
         {
-            OrderHistory o = new OrderHistory("8");
+            StockTransferInwards o = new StockTransferInwards("8");
 
             o.Show();
             this.Close();

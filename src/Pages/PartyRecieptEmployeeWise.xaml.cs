@@ -332,7 +332,7 @@ namespace VellaZa.Pages
         {
             try
             {
-                CashInHand cih = new CashInHand();
+                CashLedger cih = new CashLedger();
                 cih.Show();
                 this.Close();
             }
@@ -342,13 +342,13 @@ namespace VellaZa.Pages
 
         private void Button_Click_OpenOrder(object sender, RoutedEventArgs e)
         {
-            OrderHistory oh = new OrderHistory("10");
+            StockTransferInwards oh = new StockTransferInwards("10");
             oh.Show();
             this.Close();
         }
         private void Button_Click_OpenProformaHistory(object sender, RoutedEventArgs e)
         {
-            OrderHistory oh = new OrderHistory("31");
+            StockTransferInwards oh = new StockTransferInwards("31");
             oh.Show();
             this.Close();
         }
@@ -362,7 +362,7 @@ namespace VellaZa.Pages
 
         private void Button_Click_OpenOrderHistory(object sender, RoutedEventArgs e)
         {
-            OrderHistory oh = new OrderHistory("8");
+            StockTransferInwards oh = new StockTransferInwards("8");
             oh.Show();
             this.Close();
         }

@@ -446,7 +446,7 @@ namespace VellaZa.Pages
         {
             try
             {
-                CashInHand pos = new CashInHand();
+                CashLedger pos = new CashLedger();
                 pos.Show();
                 this.Close();
             }
@@ -460,13 +460,13 @@ namespace VellaZa.Pages
         {
             // OrderHistory is opened with a string code that chooses the list. Here it is "10" for
             // Orders, "31" for Proforma and "8" for order history.
-            OrderHistory pos = new OrderHistory("10");
+            StockTransferInwards pos = new StockTransferInwards("10");
             pos.Show();
             this.Close();
         }
         private void Button_Click_OpenProformaHistory(object sender, RoutedEventArgs e)
         {
-            OrderHistory pos = new OrderHistory("31");
+            StockTransferInwards pos = new StockTransferInwards("31");
             pos.Show();
             this.Close();
         }
@@ -480,7 +480,7 @@ namespace VellaZa.Pages
 
         private void Button_Click_OpenOrderHistory(object sender, RoutedEventArgs e)
         {
-            OrderHistory pos = new OrderHistory("8");
+            StockTransferInwards pos = new StockTransferInwards("8");
             pos.Show();
             this.Close();
         }

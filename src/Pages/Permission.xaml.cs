@@ -99,7 +99,7 @@ namespace VellaZa.Pages
         {
             try
             {
-                CashInHand pos = new CashInHand();
+                CashLedger pos = new CashLedger();
                 pos.Show();
                 this.Close();
             }
@@ -115,13 +115,13 @@ namespace VellaZa.Pages
         /// </summary>
         private void Button_Click_OpenOrder(object sender, RoutedEventArgs e)
         {
-            OrderHistory pos = new OrderHistory("10");
+            StockTransferInwards pos = new StockTransferInwards("10");
             pos.Show();
             this.Close();
         }
         private void Button_Click_OpenProformaHistory(object sender, RoutedEventArgs e)
         {
-            OrderHistory pos = new OrderHistory("31");
+            StockTransferInwards pos = new StockTransferInwards("31");
             pos.Show();
             this.Close();
         }
@@ -138,7 +138,7 @@ namespace VellaZa.Pages
 
         private void Button_Click_OpenOrderHistory(object sender, RoutedEventArgs e)
         {
-            OrderHistory pos = new OrderHistory("8");
+            StockTransferInwards pos = new StockTransferInwards("8");
             pos.Show();
             this.Close();
         }

@@ -174,7 +174,7 @@ namespace VellaZa.Pages
         {
             try
             {
-                CashInHand window = new CashInHand();
+                CashLedger window = new CashLedger();
                 window.Show();
                 this.Close();
             }
@@ -184,14 +184,14 @@ namespace VellaZa.Pages
 
         private void Button_Click_OpenOrder(object sender, RoutedEventArgs e)
         {
-            OrderHistory window = new OrderHistory("10");
+            StockTransferInwards window = new StockTransferInwards("10");
             window.Show();
             this.Close();
         }
 
         private void Button_Click_OpenProformaHistory(object sender, RoutedEventArgs e)
         {
-            OrderHistory window = new OrderHistory("31");
+            StockTransferInwards window = new StockTransferInwards("31");
             window.Show();
             this.Close();
         }
@@ -206,7 +206,7 @@ namespace VellaZa.Pages
 
         private void Button_Click_OpenOrderHistory(object sender, RoutedEventArgs e)
         {
-            OrderHistory window = new OrderHistory("8");
+            StockTransferInwards window = new StockTransferInwards("8");
             window.Show();
             this.Close();
         }

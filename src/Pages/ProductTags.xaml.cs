@@ -329,7 +329,7 @@ namespace VellaZa.Pages
         {
             try
             {
-                CashInHand window = new CashInHand();
+                CashLedger window = new CashLedger();
                 window.Show();
                 this.Close();
             }
@@ -339,7 +339,7 @@ namespace VellaZa.Pages
 
         private void Button_Click_OpenOrder(object sender, RoutedEventArgs e)
         {
-            OrderHistory window = new OrderHistory("10");
+            StockTransferInwards window = new StockTransferInwards("10");
             window.Show();
             this.Close();
         }
@@ -348,7 +348,7 @@ namespace VellaZa.Pages
         {
             // Opens the order history with "5", not the "31" the Proforma History button on the
             // printer settings window uses.
-            OrderHistory window = new OrderHistory("5");
+            StockTransferInwards window = new StockTransferInwards("5");
             window.Show();
             this.Close();
         }
@@ -362,7 +362,7 @@ namespace VellaZa.Pages
 
         private void Button_Click_OpenOrderHistory(object sender, RoutedEventArgs e)
         {
-            OrderHistory window = new OrderHistory("8");
+            StockTransferInwards window = new StockTransferInwards("8");
             window.Show();
             this.Close();
         }

@@ -374,7 +374,7 @@ namespace VellaZa.Pages
 
             try
             {
-                CashInHand cashInHand = new CashInHand();
+                CashLedger cashInHand = new CashLedger();
                 cashInHand.Show();
                 this.Close();
             }
@@ -382,14 +382,14 @@ namespace VellaZa.Pages
         }
         private void Button_Click_OpenOrder(object sender, RoutedEventArgs e)
         {
-            OrderHistory myorder = new OrderHistory("10");
+            StockTransferInwards myorder = new StockTransferInwards("10");
             myorder.Show();
             this.Close();
         }
 
         private void Button_Click_OpenProformaHistory(object sender, RoutedEventArgs e)
         {
-            OrderHistory myorder = new OrderHistory("31");
+            StockTransferInwards myorder = new StockTransferInwards("31");
             myorder.Show();
             this.Close();
         }
@@ -401,7 +401,7 @@ namespace VellaZa.Pages
         }
         private void Button_Click_OpenOrderHistory(object sender, RoutedEventArgs e)
         {
-            OrderHistory myorder = new OrderHistory("8");
+            StockTransferInwards myorder = new StockTransferInwards("8");
             myorder.Show();
             this.Close();
         }

@@ -613,7 +613,7 @@ namespace VellaZa.Pages
         {
             try
             {
-                CashInHand cashInHandPage = new CashInHand();
+                CashLedger cashInHandPage = new CashLedger();
                 cashInHandPage.Show();
                 Close();
 
@@ -627,14 +627,14 @@ namespace VellaZa.Pages
 
         private void Button_Click_OpenOrder(object sender, RoutedEventArgs e)
         {
-            OrderHistory ordActive = new OrderHistory("10");
+            StockTransferInwards ordActive = new StockTransferInwards("10");
             ordActive.Show();
             Close();
         }
 
         private void Button_Click_OpenProformaHistory(object sender, RoutedEventArgs e)
         {
-            OrderHistory ordActive = new OrderHistory("31");
+            StockTransferInwards ordActive = new StockTransferInwards("31");
             ordActive.Show();
             Close();
         }
@@ -647,7 +647,7 @@ namespace VellaZa.Pages
         }
         private void Button_Click_OpenOrderHistory(object sender, RoutedEventArgs e)
         {
-            OrderHistory ordHis = new OrderHistory("8");
+            StockTransferInwards ordHis = new StockTransferInwards("8");
             ordHis.Show();
             Close();
         }

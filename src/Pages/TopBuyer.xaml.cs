@@ -366,7 +366,7 @@ namespace VellaZa.Pages
             try
             {
 
-                CashInHand tr = new CashInHand();
+                CashLedger tr = new CashLedger();
                 tr.Show();
                 this.Close();
             }
@@ -378,14 +378,14 @@ namespace VellaZa.Pages
         private void Button_Click_OpenOrder(object sender, RoutedEventArgs e)
         {
 
-            OrderHistory orderhistory = new OrderHistory("10");
+            StockTransferInwards orderhistory = new StockTransferInwards("10");
             orderhistory.Show();
             this.Close();
         }
         private void Button_Click_OpenProformaHistory(object sender, RoutedEventArgs e)
         {
 
-            OrderHistory orderhistory = new OrderHistory("31");
+            StockTransferInwards orderhistory = new StockTransferInwards("31");
             orderhistory.Show();
             this.Close();
         }
@@ -397,7 +397,7 @@ namespace VellaZa.Pages
         }
         private void Button_Click_OpenOrderHistory(object sender, RoutedEventArgs e)
         {
-            OrderHistory orderhistory = new OrderHistory("8");
+            StockTransferInwards orderhistory = new StockTransferInwards("8");
             orderhistory.Show();
             this.Close();
         }

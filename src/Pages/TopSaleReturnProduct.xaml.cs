@@ -323,7 +323,7 @@ namespace VellaZa.Pages
         {
             try
             {
-                CashInHand order = new CashInHand();
+                CashLedger order = new CashLedger();
                 order.Show();
                 Close();
             }
@@ -335,13 +335,13 @@ namespace VellaZa.Pages
         {
             // The string passed to OrderHistory picks which history is shown. Each menu entry
             // passes its own code.
-            OrderHistory order = new OrderHistory("10");
+            StockTransferInwards order = new StockTransferInwards("10");
             order.Show();
             Close();
         }
         private void Button_Click_OpenProformaHistory(object sender, RoutedEventArgs e)
         {
-            OrderHistory order = new OrderHistory("31");
+            StockTransferInwards order = new StockTransferInwards("31");
             order.Show();
             Close();
         }
@@ -354,7 +354,7 @@ namespace VellaZa.Pages
 
         private void Button_Click_OpenOrderHistory(object sender, RoutedEventArgs e)
         {
-            OrderHistory order = new OrderHistory("8");
+            StockTransferInwards order = new StockTransferInwards("8");
             order.Show();
             Close();
         }

@@ -365,8 +365,8 @@ namespace VellaZa.Pages
         {
             try
             {
-                CashInHand CashInHand = new CashInHand();
-                CashInHand.Show();
+                CashLedger CashLedger = new CashLedger();
+                CashLedger.Show();
                 this.Close();
             }
             catch (Exception ex)
@@ -376,15 +376,15 @@ namespace VellaZa.Pages
         }
         private void Button_Click_OpenOrder(object sender, RoutedEventArgs e)
         {
-            OrderHistory OrderHistory = new OrderHistory("10");
-            OrderHistory.Show();
+            StockTransferInwards StockTransferInwards = new StockTransferInwards("10");
+            StockTransferInwards.Show();
             this.Close();
         }
 
         private void Button_Click_OpenProformaHistory(object sender, RoutedEventArgs e)
         {
-            OrderHistory OrderHistory = new OrderHistory("31");
-            OrderHistory.Show();
+            StockTransferInwards StockTransferInwards = new StockTransferInwards("31");
+            StockTransferInwards.Show();
             this.Close();
         }
 
@@ -398,8 +398,8 @@ namespace VellaZa.Pages
 
         private void Button_Click_OpenOrderHistory(object sender, RoutedEventArgs e)
         {
-            OrderHistory OrderHistory = new OrderHistory("8");
-            OrderHistory.Show();
+            StockTransferInwards StockTransferInwards = new StockTransferInwards("8");
+            StockTransferInwards.Show();
             this.Close();
         }
         private void Button_Click_OpenMyStock(object sender, RoutedEventArgs e)

@@ -351,7 +351,7 @@ namespace VellaZa.Pages
         {
             try
             {
-                CashInHand cse = new CashInHand();
+                CashLedger cse = new CashLedger();
                 cse.Show();
                 this.Close();
             }
@@ -361,13 +361,13 @@ namespace VellaZa.Pages
         }
         private void Button_Click_OpenOrder(object sender, RoutedEventArgs e)
         {
-            OrderHistory original = new OrderHistory("10");
+            StockTransferInwards original = new StockTransferInwards("10");
             original.Show();
             this.Close();
         }
         private void Button_Click_OpenProformaHistory(object sender, RoutedEventArgs e)
         {
-            OrderHistory original = new OrderHistory("31");
+            StockTransferInwards original = new StockTransferInwards("31");
             original.Show();
             this.Close();
         }
@@ -380,7 +380,7 @@ namespace VellaZa.Pages
 
         private void Button_Click_OpenOrderHistory(object sender, RoutedEventArgs e)
         {
-            OrderHistory original = new OrderHistory("8");
+            StockTransferInwards original = new StockTransferInwards("8");
             original.Show();
             this.Close();
         }

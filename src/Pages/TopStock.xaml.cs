@@ -357,7 +357,7 @@ namespace VellaZa.Pages
         {
             try
             {
-                CashInHand wnd = new CashInHand();
+                CashLedger wnd = new CashLedger();
                 wnd.Show();
                 this.Close();
             }
@@ -368,14 +368,14 @@ namespace VellaZa.Pages
         }
         private void Button_Click_OpenOrder(object sender, RoutedEventArgs e)
         {
-            OrderHistory wnd = new OrderHistory("10");
+            StockTransferInwards wnd = new StockTransferInwards("10");
             wnd.Show();
             this.Close();
         }
 
         private void Button_Click_OpenProformaHistory(object sender, RoutedEventArgs e)
         {
-            OrderHistory wnd = new OrderHistory("31");
+            StockTransferInwards wnd = new StockTransferInwards("31");
             wnd.Show();
             this.Close();
         }
@@ -389,7 +389,7 @@ namespace VellaZa.Pages
 
         private void Button_Click_OpenOrderHistory(object sender, RoutedEventArgs e)
         {
-            OrderHistory wnd = new OrderHistory("8");
+            StockTransferInwards wnd = new StockTransferInwards("8");
             wnd.Show();
             this.Close();
         }

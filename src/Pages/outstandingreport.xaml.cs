@@ -477,7 +477,7 @@ namespace VellaZa.Pages
         {
             try
             {
-                CashInHand addposession = new CashInHand();
+                CashLedger addposession = new CashLedger();
                 addposession.Show();
                 this.Close();
             }
@@ -490,14 +490,14 @@ namespace VellaZa.Pages
 
         private void Button_Click_OpenOrder(object sender, RoutedEventArgs e)
         {
-            OrderHistory addposession = new OrderHistory("10");
+            StockTransferInwards addposession = new StockTransferInwards("10");
             addposession.Show();
             this.Close();
         }
 
         private void Button_Click_OpenProformaHistory(object sender, RoutedEventArgs e)
         {
-            OrderHistory addposession = new OrderHistory("31");
+            StockTransferInwards addposession = new StockTransferInwards("31");
             addposession.Show();
             this.Close();
         }
@@ -511,7 +511,7 @@ namespace VellaZa.Pages
 
         private void Button_Click_OpenOrderHistory(object sender, RoutedEventArgs e)
         {
-            OrderHistory addposession = new OrderHistory("8");
+            StockTransferInwards addposession = new StockTransferInwards("8");
             addposession.Show();
             this.Close();
         }
