@@ -76,8 +76,8 @@ namespace VellaZa
 
                 // The stored user id and login key are sent with the bill, and the key is also
                 // saved in the local row.
-                string Userid = Settings.Default.Userid;
-                string SecurityCode = Settings.Default.Loginkey;
+                string Userid = Properties.Settings.Default.Userid;
+                string SecurityCode = Properties.Settings.Default.Loginkey;
 
                 var data = new NameValueCollection();
                 data["billPayModJsn"] = splitPayMentmode;
@@ -783,8 +783,8 @@ namespace VellaZa
                     lstsaleperson.ItemsSource = null;
 
                 });
-                string Userid = Settings.Default.Userid;
-                string SecurityCode = Settings.Default.Loginkey;
+                string Userid = Properties.Settings.Default.Userid;
+                string SecurityCode = Properties.Settings.Default.Loginkey;
                 // The Web UserId, token and search text are sent as query string values in the
                 // URL.
                 WebClient client = new WebClient();
@@ -1036,8 +1036,8 @@ namespace VellaZa
                     lstSerialno.ItemsSource = null;
 
                 });
-                string Userid = Settings.Default.Userid;
-                string SecurityCode = Settings.Default.Loginkey;
+                string Userid = Properties.Settings.Default.Userid;
+                string SecurityCode = Properties.Settings.Default.Loginkey;
                 WebClient client = new WebClient();
                 // This request uses the key "Userid", while the salesperson request uses "UserId".
                 client.QueryString.Add("Userid", Userid);

@@ -227,10 +227,10 @@ namespace VellaZa
                     string isNraration = "0";
                     // An empty or missing setting counts as "0"; only the exact string "1" turns
                     // narration on.
-                    if (!String.IsNullOrEmpty(Settings.Default.isNarationAllowed))
+                    if (!String.IsNullOrEmpty(Properties.Settings.Default.isNarationAllowed))
                     {
 
-                        isNraration = Settings.Default.isNarationAllowed;
+                        isNraration = Properties.Settings.Default.isNarationAllowed;
                     }
 
                     if (isNraration == "1")
@@ -303,8 +303,8 @@ namespace VellaZa
                     lstdata.ItemsSource = null;
                     lstdata.ItemsSource = mData;
 
-                    txtName.Text = Settings.Default.Name;
-                    txtposId.Text = "POS id: " + Settings.Default.Userid;
+                    txtName.Text = Properties.Settings.Default.Name;
+                    txtposId.Text = "POS id: " + Properties.Settings.Default.Userid;
 
                     txtdate.Text = DateTime.Today.ToString("dd-MMM-yyyy");
                     popadd.Width = width - 50;
@@ -396,8 +396,8 @@ namespace VellaZa
                     // OpenPostion then moves from its initial -2 to 0.
                     if (SalePersonStatus == 1)
                     {
-                        txtsaleperson.Text = Settings.Default.Name;
-                        SalesUserId = Settings.Default.Userid;
+                        txtsaleperson.Text = Properties.Settings.Default.Name;
+                        SalesUserId = Properties.Settings.Default.Userid;
                         OpenPostion = 0;
                     }
 

@@ -39,15 +39,15 @@ namespace VellaZa.Pages
                 InitializeComponent();
                 /**********LOAD MASTER********************************************************************/
                 objSql = new DbConnection(0);
-                txtName.Text = Settings.Default.Name;
-                txtposId.Text = "POS id: " + Settings.Default.Userid;
-                buyerCompanyShipmentTBSr = Settings.Default.buyerCompanyShipmentTBSr;
-                if (!string.IsNullOrEmpty(Settings.Default.PrintMargin) && CommonFunction.IsNumber(Settings.Default.PrintMargin))
+                txtName.Text = Properties.Settings.Default.Name;
+                txtposId.Text = "POS id: " + Properties.Settings.Default.Userid;
+                buyerCompanyShipmentTBSr = Properties.Settings.Default.buyerCompanyShipmentTBSr;
+                if (!string.IsNullOrEmpty(Properties.Settings.Default.PrintMargin) && CommonFunction.IsNumber(Properties.Settings.Default.PrintMargin))
                 {
-                    grdprint.Margin = new Thickness(40, Convert.ToInt32(Settings.Default.PrintMargin), 10, 40);
+                    grdprint.Margin = new Thickness(40, Convert.ToInt32(Properties.Settings.Default.PrintMargin), 10, 40);
                 }
 
-                if (Settings.Default.isShowMRPOn)
+                if (Properties.Settings.Default.isShowMRPOn)
                 {
                     txtrateheading.Text = "MRP";
                 }
@@ -71,9 +71,9 @@ namespace VellaZa.Pages
         private void Print()
         {
             string PrintType = "A4";
-            if (!string.IsNullOrEmpty(Settings.Default.PaperSize))
+            if (!string.IsNullOrEmpty(Properties.Settings.Default.PaperSize))
             {
-                PrintType = Settings.Default.PaperSize;
+                PrintType = Properties.Settings.Default.PaperSize;
             }
             if (PrintType == "80MM")
             {
