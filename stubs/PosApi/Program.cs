@@ -7,7 +7,7 @@ using System.Text.Json;
 using System.Text.Json.Nodes;
 
 var CI = CultureInfo.InvariantCulture;
-var jo = new JsonSerializerOptions { PropertyNamingPolicy = null, IncludeFields = true, PropertyNameCaseInsensitive = true };
+var jo = new JsonSerializerOptions { PropertyNamingPolicy = null, IncludeFields = true };
 var db = JsonSerializer.Deserialize<Data>(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "data.json")), jo);
 var bills = new List<Bill>();
 var otps = new Dictionary<string, string>();
@@ -62,7 +62,7 @@ object ProductRow(Prod p)
 }
 object TagRow(Prod p, Tag t) => new
 {
-    t.sr, productID = p.ProdID, p.ProductName, productName = p.ProductName, t.tagNumber, tagNumberCount = (int)TagLeft(t), t.sellRate, t.buyRate, t.narration,
+    t.sr, productID = p.ProdID, productName = p.ProductName, t.tagNumber, tagNumberCount = (int)TagLeft(t), t.sellRate, t.buyRate, t.narration,
     t.isNotApproved, t.grossWeight, t.grossWeightUnit, t.netWeight, t.netWeightUnit
 };
 IEnumerable<object> Tags(IEnumerable<Prod> ps, string q = "") => ps.SelectMany(p => p.tags.Where(t => TagLeft(t) > 0 && Has(t.tagNumber, q)).Select(t => TagRow(p, t)));
@@ -144,18 +144,22 @@ object DayEnd(string user, DateTime day)
     var outs = db.cash.Where(c => c.CashType == 2 && c.CreateDt.Date == day).ToList();
     object Dep(Cash c) => new { c.AccountNo, c.accountName, c.DepositAmount };
     var cashIn = CashRows(user).Where(c => c.CreateDt < day.AddDays(1)).Sum(c => c.CashType is 1 or 3 ? c.DepositAmount : -c.DepositAmount);
-    var rep = new
+    var sum = new
     {
-        o.outletName, o.shippingAddress, o.location, o.cityName, o.stateName, o.pincode, o.OutletLogo,
-        totalbill = (decimal)sales.Count, totalbillQty = sales.Sum(b => b.lines.Sum(l => l.qty)), ttBilAmt = sales.Sum(b => b.N("ttBilAmt")),
+        date = day, totalbill = (decimal)sales.Count, totalbillQty = sales.Sum(b => b.lines.Sum(l => l.qty)), ttBilAmt = sales.Sum(b => b.N("ttBilAmt")),
         cash = ByMode(sales, "cash"), Card = ByMode(sales, "card"), Wallet = ByMode(sales, "wallet"), Banktransfer = ByMode(sales, "bank"), ICICIPay = ByMode(sales, "icici"),
         totalbillOut = (decimal)rets.Count, totalbillQtyOut = rets.Sum(b => b.lines.Sum(l => l.qty)), ttBilAmtOut = rets.Sum(b => b.N("ttBilAmt")),
         CashReturn = ByMode(rets, "cash"), CardVoid = ByMode(rets, "card"), WalletRefund = ByMode(rets, "wallet"), BankRefund = ByMode(rets, "bank"),
-        DepositCount = (decimal)outs.Count, DepositAmt = outs.Sum(c => c.DepositAmount), CashInhand = o.openingCash + cashIn,
-        objBankDepositlst = outs.Where(c => c.kind == "bank").Select(Dep), objpersonlst = outs.Where(c => c.kind == "person").Select(Dep), objExpenselst = outs.Where(c => c.kind == "expense").Select(Dep),
-        o.ftp.isFtpOn, o.ftp.FtpUrl, o.ftp.UserName, o.ftp.Password, FileName = $"DayEnd_{user}_{day:yyyyMMdd}.csv", ReportStr = ""
+        DepositCount = (decimal)outs.Count, DepositAmt = outs.Sum(c => c.DepositAmount), CashInhand = o.openingCash + cashIn
     };
-    return rep with { ReportStr = Csv(new[] { rep with { objBankDepositlst = null, objpersonlst = null, objExpenselst = null, Password = "" } }) };
+    return new
+    {
+        o.outletName, o.shippingAddress, o.location, o.cityName, o.stateName, o.pincode, o.OutletLogo,
+        sum.totalbill, sum.totalbillQty, sum.ttBilAmt, sum.cash, sum.Card, sum.Wallet, sum.Banktransfer, sum.ICICIPay, sum.totalbillOut, sum.totalbillQtyOut, sum.ttBilAmtOut,
+        sum.CashReturn, sum.CardVoid, sum.WalletRefund, sum.BankRefund, sum.DepositCount, sum.DepositAmt, sum.CashInhand,
+        objBankDepositlst = outs.Where(c => c.kind == "bank").Select(Dep), objpersonlst = outs.Where(c => c.kind == "person").Select(Dep), objExpenselst = outs.Where(c => c.kind == "expense").Select(Dep),
+        o.ftp.isFtpOn, o.ftp.FtpUrl, o.ftp.UserName, o.ftp.Password, FileName = $"DayEnd_{user}_{day:yyyyMMdd}.csv", ReportStr = Csv(new[] { sum })
+    };
 }
 // Cash movements: the data file's cash entries and the cash part of every sale (in) and return (out).
 List<Cash> CashRows(string user) => db.cash.Concat(bills.Where(b => b.S("cBy") == user && (Sale(b) || Ret(b))).Select(b => new Cash
