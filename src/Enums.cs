@@ -1,0 +1,55 @@
+namespace VellaZa
+{
+    // Bill types (CommonFunction.saleInvoiceType codes). Print88MM tests these where InvoiceDetails
+    // tests the same branches with literals: heading "Invoice No." 0/3/8 (only 0 left out of the
+    // tax-number lists), quotation 9, order 10, debit note 11/18, expiry quantities 21; tax
+    // numbers also for 29, 27, 5.
+    public enum BillType
+    {
+        CashSale = 0,
+        SaleReturn = 3,
+        PurchaseReturn = 8,
+        TaxSale = 5,
+        Quotation = 9,
+        Orders = 10,
+        DebitToSupplier = 11,
+        DebitToSuuplierWithPayTax = 18,
+        CloseOrder = 21,
+        TaxPurchase = 27,
+        TaxCreditNote = 29
+    }
+
+    // Bill tax line types (allTaxJsn taxType): 1 tax shown as is, 2 "Add:", 3 "Less:" (deductions
+    // are saved as "3"), as InvoiceDetails and MultiPrint80MM test with literals.
+    public enum TaxType
+    {
+        Tax = 1,
+        Excludetax = 1,
+        Exclusive = 1,
+        Surcharge = 2,
+        IncludeTax = 2,
+        Other_Charges = 2,
+        Discount = 3,
+        Lesstax = 3
+    }
+
+    // billAdrsType: Print88MM tests Bill where InvoiceDetails tests 3, and SHIP where it tests 1.
+    public enum AdrresType
+    {
+        SHIP = 1,
+        Bill = 3
+    }
+
+    // billAdrsType: 1 billing address, 3 the bill's outlet address (Multiprint vs MultiPrint80MM).
+    public enum AddressType
+    {
+        BillingAdrress = 1,
+        OutletAddress = 3
+    }
+
+    // Payment types (CommonFunction.billPType codes).
+    public enum paymentModes
+    {
+        Cash = 1
+    }
+}
