@@ -103,7 +103,7 @@ namespace WindowPosPL
         public decimal taxAmt { get; set; }
         public decimal taxPercent { get; set; }
         public decimal tdsAmt { get; set; }
-        public decimal? tdsPer { get; set; }
+        public decimal tdsPer { get; set; }
         public decimal TendorAmt { get; set; }
         public string termsNConditions { get; set; }
         public decimal ttBilAmt { get; set; }
