@@ -1,9 +1,9 @@
 namespace VellaZa
 {
-    // Bill types (CommonFunction.saleInvoiceType codes). Print88MM tests these where InvoiceDetails
-    // tests the same branches with literals: heading "Invoice No." 0/3/8 (only 0 left out of the
-    // tax-number lists), quotation 9, order 10, debit note 11/18, expiry quantities 21; tax
-    // numbers also for 29, 27, 5.
+    // Bill types (CommonFunction.saleInvoiceType codes), settled from InvoiceDetails, which tests
+    // the same branches as Print88MM with literals: "Invoice No." heading 0/3/8 (0 alone left out
+    // of the tax-number list), quotation 9, order 10, debit note 11/18, expiry quantity 21; the
+    // tax-number list's other types 5, 27, 29 (which name takes which of 3/8 and 5/27/29 changes nothing).
     public enum BillType
     {
         CashSale = 0,
