@@ -128,6 +128,8 @@ namespace WindowPosPL
         public string LoginID { get; set; }
         public string Mobile { get; set; }
         public string Name { get; set; }
+        /// <summary>Sent with the synced employees; checked by DbConnection.getEmpLoyeeCalid for an offline login.</summary>
+        public string Password { get; set; }
         public int UserID { get; set; }
     }
 
