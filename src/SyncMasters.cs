@@ -135,11 +135,10 @@ namespace VellaZa
                 e.Result = xmldata1;
                 if (xmldata1.Length > 10)
                 {
-                    // dept is 0 on both paths, so every Add call below gets 0.
                     int dept = 0;
                     if (string.IsNullOrEmpty(LastSyncDate))
                     {
-                        dept = 0;
+                        dept = 1;
                     }
                     // Each list is read without a null check, so a reply missing one list throws
                     // and skips every list after it. The lists already saved stay saved.
