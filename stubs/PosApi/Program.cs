@@ -12,7 +12,6 @@ var db = JsonSerializer.Deserialize<Data>(File.ReadAllText(Path.Combine(AppConte
 var bills = new List<Bill>();
 var otps = new Dictionary<string, string>();
 var dayEnded = new HashSet<string>();
-var mails = new List<string>();
 var gate = new SemaphoreSlim(1);
 int[] saleTypes = { 0, 3, 6, 8 }, returnTypes = { 18, 29 };
 
@@ -356,7 +355,7 @@ api.MapGet("SendGstMsgMobileN", (HttpRequest r) =>
     var to = Q(r, "Email").Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
     if (b == null) return T("Failed! Invoice not found.");
     if (to.Length == 0 || to.Any(m => !m.Contains('@'))) return T("Failed! Enter a valid e-mail address.");
-    mails.Add($"{b.S("InVoiceNo")} -> {string.Join(",", to)}");
+    Console.WriteLine($"Invoice {b.S("InVoiceNo")} e-mailed to {string.Join(", ", to)}");
     return T("1");
 });
 api.MapGet("viaDelCustomerInvoice", (HttpRequest r) =>

@@ -6,6 +6,7 @@ using System.Data.SQLite;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Reflection;
 using System.Text;
 using System.Threading;
 using Newtonsoft.Json;
@@ -116,10 +117,11 @@ namespace VellaZa.Tests
                 string.Format("{0:dd-MMM-yyyy HH:mm:ss}", DateTime.Now), "") > 0);
         }
 
-        /// <summary>An upload that was accepted starts a product sync in the background; waits for it to fill the products.</summary>
+        /// <summary>An accepted upload starts a product sync in the background; waits for that worker and checks that it filled the products.</summary>
         private void AssertSyncFollows()
         {
-            for (int i = 0; i < 100 && db.getSyncTB().ProductOnPos == 0; i++)
+            BackgroundWorker sync = (BackgroundWorker)typeof(SyncProduct).GetField("backgroundWorker1", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            for (int i = 0; i < 100 && sync.IsBusy; i++)
                 Thread.Sleep(200);
             Assert.Equal(4, db.getSyncTB().ProductOnPos);
         }
@@ -197,6 +199,7 @@ namespace VellaZa.Tests
         {
             SaveBill("T-0003", Token);
             Assert.Equal("Success!", Upload());
+            AssertSyncFollows();
             SaveBill("T-0003", Token);
             Assert.Equal("Failed! Invoice number already exists.", Upload());
             Assert.Equal(0, db.getPendingOrdersCount());
