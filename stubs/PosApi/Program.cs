@@ -221,7 +221,7 @@ object InvoiceView(Bill b)
 // Login and licence: the licence check always refuses.
 api.MapGet("CheckLoginPOSN", (HttpRequest r) =>
 {
-    var e = db.employees.FirstOrDefault(x => x.LoginID.Equals(Uri.UnescapeDataString(Q(r, "EmailId")), StringComparison.OrdinalIgnoreCase));
+    var e = db.employees.FirstOrDefault(x => x.LoginID.Equals(Uri.UnescapeDataString(Q(r, "EmailId")), StringComparison.OrdinalIgnoreCase) && x.Password == Uri.UnescapeDataString(Q(r, "Password")));
     return J(new { LoginIntStatus = 2, LoginSuccess = false, isIPAddresLogin = true, Userid = e?.UserID ?? 0, Name = e?.Name ?? "", LoginID = e?.LoginID ?? "", Mobile = e?.Mobile ?? "" });
 });
 api.MapGet("SendOTP", (HttpRequest r) =>
