@@ -48,7 +48,8 @@ namespace VellaZa
         public DbConnection(int create)
         {
             string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "VellaZa");
-            connectionString = "Data Source=" + Path.Combine(folder, "VellaZa.db") + ";";
+            // WAL lets a bill be saved while InsertProduct still reads billingNTB during an upload.
+            connectionString = "Data Source=" + Path.Combine(folder, "VellaZa.db") + ";Journal Mode=Wal;";
             if (create == 1)
             {
                 Directory.CreateDirectory(folder);
