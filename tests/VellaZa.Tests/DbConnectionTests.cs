@@ -46,7 +46,7 @@ namespace VellaZa.Tests
         }
 
         /// <summary>
-        /// Serves one loopback port: answers each request with reply(path, form) and returns every
+        /// Serves one loopback port: answers each request with reply(path) and returns every
         /// request's path and form fields. Runs the upload worker of InsertProduct against it.
         /// </summary>
         private static List<KeyValuePair<string, Dictionary<string, string>>> Upload(Func<string, string> reply, int requests)
