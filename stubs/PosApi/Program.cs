@@ -463,13 +463,22 @@ api.MapGet("viaGetTopStocks", (HttpRequest r) =>
     rows = Q(r, "SortBy") == "1" ? rows.OrderBy(x => x.ttQty).ToList() : rows.OrderByDescending(x => x.ttQty).ToList();
     return Report(r, rows, new { objtopsellingproduct = rows, totalQuantity = rows.Sum(x => x.ttQty), totalAmount = rows.Sum(x => x.ttAmt) });
 });
-api.MapGet("viaGetPartyReceiptEmpWise", (HttpRequest r) =>
+IResult ByEmployee(HttpRequest r, Func<Bill, decimal> amount)
 {
-    if (Auth(r) == null) return Denied();
     var rows = Range(r).Where(Sale).GroupBy(b => EmpName(b.S("sBy") != "" ? b.S("sBy") : b.S("cBy"))).Where(g => Has(g.Key, Q(r, "buyerTxt")))
-        .Select(g => new { name = g.Key, bills = (decimal)g.Count(), saleAmount = g.Sum(b => b.N("paidAmt")) }).ToList();
+        .Select(g => new { name = g.Key, bills = (decimal)g.Count(), saleAmount = g.Sum(amount) }).ToList();
     rows = Sort(Q(r, "SortBy"), rows, x => x.saleAmount, x => x.bills);
     return Report(r, rows, new { objtopPartyEmp = rows, totalQuantity = rows.Sum(x => x.bills), totalAmount = rows.Sum(x => x.saleAmount) });
+}
+api.MapGet("viaGetPartyReceiptEmpWise", (HttpRequest r) => Auth(r) == null ? Denied() : ByEmployee(r, b => b.N("paidAmt")));
+api.MapGet("viaGetPartySaleEmpWise", (HttpRequest r) => Auth(r) == null ? Denied() : ByEmployee(r, b => b.N("ttBilAmt")));
+api.MapGet("viaGetCategoryWiseSale", (HttpRequest r) =>
+{
+    if (Auth(r) == null) return Denied();
+    var rows = Range(r).Where(Sale).SelectMany(b => b.lines).GroupBy(l => Category(l.productID)).Where(g => Has(g.Key, Q(r, "buyerTxt")))
+        .Select(g => new { prdCategory = g.Key, qty = g.Sum(l => l.qty), netAmt = g.Sum(l => l.amt - l.disAmt) }).ToList();
+    rows = Sort(Q(r, "SortBy"), rows, x => x.netAmt, x => x.qty);
+    return Report(r, rows, new { objSkuWise = rows, productCount = (decimal)rows.Count, qtySum = rows.Sum(x => x.qty), netAmtSum = rows.Sum(x => x.netAmt) });
 });
 api.MapGet("viaGetOutstandingReport", (HttpRequest r) => Auth(r) == null ? Denied() : Outstanding(r, true));
 api.MapGet("viaGetOutstandingPaymentReport", (HttpRequest r) => Auth(r) == null ? Denied() : Outstanding(r, false));
