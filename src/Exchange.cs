@@ -739,7 +739,7 @@ namespace VellaZa
         {
             try
             {
-                var MainWindow = new VellaZa.Pages.Purchase();
+                var MainWindow = new VellaZa.Pages.StockTransferInwards("12");
                 MainWindow.Show();
                 Close();
             }

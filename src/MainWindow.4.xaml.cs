@@ -939,7 +939,7 @@ namespace VellaZa
         {
             try
             {
-                Pages.Purchase mypurchase = new Pages.Purchase();
+                Pages.StockTransferInwards mypurchase = new Pages.StockTransferInwards("12");
                 mypurchase.Show();
                 this.Close();
             }

@@ -97,7 +97,7 @@ namespace VellaZa
         {
             try
             {
-                Pages.Purchase purchase = new Pages.Purchase();
+                Pages.StockTransferInwards purchase = new Pages.StockTransferInwards("12");
                 purchase.Show();
                 Close();
             }

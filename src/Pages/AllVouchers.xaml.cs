@@ -270,7 +270,7 @@ namespace VellaZa.Pages
         {
             try
             {
-                Purchase mystock = new Purchase();
+                StockTransferInwards mystock = new StockTransferInwards("12");
                 mystock.Show();
                 this.Close();
 

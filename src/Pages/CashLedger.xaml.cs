@@ -190,7 +190,7 @@ namespace VellaZa.Pages {
         }
         void Button_Click_OpenMyPurchase(object sender,RoutedEventArgs e) {
             try {
-                Purchase purchase=new Purchase();
+                StockTransferInwards purchase = new StockTransferInwards("12");
                 purchase.Show();
                 Close();
             } catch(Exception) {

@@ -478,7 +478,7 @@ namespace VellaZa.Pages
         {
             try
             {
-                Purchase sec = new Purchase();
+                StockTransferInwards sec = new StockTransferInwards("12");
                 sec.Show();
                 this.Close();
 

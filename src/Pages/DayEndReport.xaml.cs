@@ -288,7 +288,7 @@ namespace VellaZa.Pages
         {
             try
             {
-                Purchase os = new Purchase();
+                StockTransferInwards os = new StockTransferInwards("12");
                 os.Show();
                 this.Close();
             }

@@ -27,7 +27,7 @@ namespace VellaZa.Pages
     {
         /// <summary>
         /// BillId keys every server call on this screen (load, email, delete). invoiceNumber is
-        /// only checked for emptiness here and passed on to PurchaseDetails.
+        /// only checked for emptiness here; Confirm Stock opens AddSaleReturn in mode 3.
         /// </summary>
         string BillId = "";
         string invoiceNumber = "";
@@ -44,7 +44,7 @@ namespace VellaZa.Pages
         string shpcmpSr = "";
         /// <summary>
         /// 1 for sale mode, 2 once an invoiceNumber is supplied; passed on unchanged to
-        /// AddSaleReturn and StockTransferreturn.
+        /// AddSaleReturn.
         /// </summary>
         int type = 1;
         private BackgroundWorker backgroundWorkerEmailLst;
@@ -102,12 +102,12 @@ namespace VellaZa.Pages
         }
         private void Button_Click_saleresturn(object sender, RoutedEventArgs e)
         {
-            // Bill type 27 goes to the stock-transfer return window; every other type goes to the
-            // sale return window. Both receive the loaded bill and the mode chosen in the
+            // Both branches open AddSaleReturn, which makes the return of any bill (a stock
+            // transfer, type 27, included) from the loaded bill and the mode chosen in the
             // constructor.
             if (objresult.objBill.objBill.billType == 27)
             {
-                StockTransferreturn newWindow = new StockTransferreturn(objresult, type);
+                AddSaleReturn newWindow = new AddSaleReturn(objresult, type);
                 newWindow.Show();
                 this.Close();
             }
@@ -182,7 +182,7 @@ namespace VellaZa.Pages
         }
         private void Button_Click_OpenStock(object sender, RoutedEventArgs e)
         {
-            PurchaseDetails newWindow = new PurchaseDetails(BillId, invoiceNumber);
+            AddSaleReturn newWindow = new AddSaleReturn(objresult, 3);
             newWindow.Show();
             this.Close();
         }
@@ -2130,7 +2130,7 @@ namespace VellaZa.Pages
         {
             try
             {
-                Purchase newWindow = new Purchase();
+                StockTransferInwards newWindow = new StockTransferInwards("12");
                 newWindow.Show();
                 this.Close();
             }

@@ -436,7 +436,7 @@ namespace VellaZa.Pages
         {
             try
             {
-                Pages.Purchase window = new Pages.Purchase();
+                Pages.StockTransferInwards window = new Pages.StockTransferInwards("12");
                 window.Show();
                 this.Close();
             }

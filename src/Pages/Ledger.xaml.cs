@@ -142,7 +142,7 @@ namespace VellaZa.Pages
         {
             try
             {
-                Purchase Window13 = new Purchase();
+                StockTransferInwards Window13 = new StockTransferInwards("12");
                 Window13.Show();
                 this.Close();
             }

@@ -450,7 +450,7 @@ namespace VellaZa.Pages
         {
             try
             {
-                Pages.Purchase mystock = new Pages.Purchase();
+                Pages.StockTransferInwards mystock = new Pages.StockTransferInwards("12");
                 mystock.Show();
                 this.Close();
             }

@@ -542,7 +542,7 @@ namespace VellaZa.Pages
         {
             try
             {
-                Purchase o = new Purchase();
+                StockTransferInwards o = new StockTransferInwards("12");
 
                 o.Show();
                 this.Close();

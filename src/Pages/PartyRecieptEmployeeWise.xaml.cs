@@ -383,7 +383,7 @@ namespace VellaZa.Pages
         {
             try
             {
-                Purchase oh = new Purchase();
+                StockTransferInwards oh = new StockTransferInwards("12");
                 oh.Show();
                 this.Close();
             }

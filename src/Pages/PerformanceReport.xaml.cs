@@ -501,7 +501,7 @@ namespace VellaZa.Pages
         {
             try
             {
-                Purchase pos = new Purchase();
+                StockTransferInwards pos = new StockTransferInwards("12");
                 pos.Show();
                 this.Close();
             }

@@ -159,7 +159,7 @@ namespace VellaZa.Pages
         {
             try
             {
-                Purchase pos = new Purchase();
+                StockTransferInwards pos = new StockTransferInwards("12");
                 pos.Show();
                 this.Close();
             }

@@ -383,7 +383,7 @@ namespace VellaZa.Pages
         {
             try
             {
-                Purchase window = new Purchase();
+                StockTransferInwards window = new StockTransferInwards("12");
                 window.Show();
                 this.Close();
             }

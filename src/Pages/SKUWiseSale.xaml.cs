@@ -420,7 +420,7 @@ namespace VellaZa.Pages
         {
             try
             {
-                Purchase mypurchase = new Purchase();
+                StockTransferInwards mypurchase = new StockTransferInwards("12");
                 mypurchase.Show();
                 this.Close();
             }

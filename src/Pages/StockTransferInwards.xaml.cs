@@ -113,7 +113,7 @@ namespace VellaZa.Pages
                 txtinvoiceDwn.Text = "Sale List To Excel";
                 txtPrdDwn.Text = "Product List To Excel";
             }
-            
+            else if (Billtype == "12") { txtpageName.Text = "Purchase"; txtbilltype.Text = "Purchase No."; txtinvoiceDwn.Text = "Purchase List To Excel"; txtPrdDwn.Text = "Product List To Excel"; }
             
             else
             {
@@ -139,7 +139,7 @@ namespace VellaZa.Pages
             try
             {
 
-                AddpurchaseReturn addpurchaseReturn = new AddpurchaseReturn();
+                MainWindow addpurchaseReturn = new MainWindow(null, 0);
                 addpurchaseReturn.Show();
                 Close();
             }
@@ -670,7 +670,7 @@ namespace VellaZa.Pages
         {
             try
             {
-                Purchase myPurchasePage = new Purchase();
+                StockTransferInwards myPurchasePage = new StockTransferInwards("12");
                 myPurchasePage.Show();
                 Close();
             }

@@ -119,7 +119,7 @@ namespace VellaZa.Pages
         {
             try
             {
-                Purchase myPurchasePage = new Purchase();
+                StockTransferInwards myPurchasePage = new StockTransferInwards("12");
                 myPurchasePage.Show();
                 Close();
             }

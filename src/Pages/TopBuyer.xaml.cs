@@ -418,7 +418,7 @@ namespace VellaZa.Pages
         {
             try
             {
-                Purchase p = new Purchase();
+                StockTransferInwards p = new StockTransferInwards("12");
                 p.Show();
                 this.Close();
             }

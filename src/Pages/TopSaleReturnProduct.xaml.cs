@@ -374,7 +374,7 @@ namespace VellaZa.Pages
         {
             try
             {
-                Purchase purchase = new Purchase();
+                StockTransferInwards purchase = new StockTransferInwards("12");
                 purchase.Show();
                 Close();
             }

@@ -418,7 +418,7 @@ namespace VellaZa.Pages
         {
             try
             {
-                Purchase purchase = new Purchase();
+                StockTransferInwards purchase = new StockTransferInwards("12");
                 purchase.Show();
                 this.Close();
             }

@@ -401,7 +401,7 @@ namespace VellaZa.Pages
         {
             try
             {
-                Purchase srm = new Purchase();
+                StockTransferInwards srm = new StockTransferInwards("12");
                 srm.Show();
                 this.Close();
             }

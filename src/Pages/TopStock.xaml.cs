@@ -413,7 +413,7 @@ namespace VellaZa.Pages
         {
             try
             {
-                Purchase wnd = new Purchase();
+                StockTransferInwards wnd = new StockTransferInwards("12");
                 wnd.Show();
                 this.Close();
             }

@@ -535,7 +535,7 @@ namespace VellaZa.Pages
         {
             try
             {
-                Purchase addposession = new Purchase();
+                StockTransferInwards addposession = new StockTransferInwards("12");
                 addposession.Show();
                 this.Close();
             }
