@@ -1,5 +1,6 @@
 using MaterialDesignThemes.Wpf;
 using System;
+using System.Data.SQLite;
 using System.Windows;
 using System.Windows.Controls;
 using WindowPosPL;
@@ -66,8 +67,8 @@ namespace VellaZa.Pages
         }
 
         /// <summary>
-        /// Saves the barcode choice to the user settings and works out the billing and invoice
-        /// codes the radio buttons stand for: cash 0, business 2, self 1, ask 0.
+        /// Saves the barcode choice to the user settings and the billing and invoice codes the
+        /// radio buttons stand for (cash 0, business 2, self 1, ask 0) to the settings row.
         /// </summary>
         private void Button_Click_Update(object sender, RoutedEventArgs e)
         {
@@ -104,6 +105,17 @@ namespace VellaZa.Pages
             else if (rdoask.IsChecked == true)
             {
                 _invoiceFlag = 0;
+            }
+            // Both go to the settings row the constructor read them from (DefaultBillType and
+            // SalePerson), opened the way InsertProduct opens the local database.
+            using (SQLiteConnection con = new SQLiteConnection(objSql.getOfflineBillingnTB()))
+            {
+                con.Open();
+                SQLiteCommand cmd = con.CreateCommand();
+                cmd.CommandText = "insert or ignore into SettingsTB (id) values (1); update SettingsTB set DefaultBillType = @bill, SalePerson = @self where id = 1";
+                cmd.Parameters.AddWithValue("@bill", _settingsTB);
+                cmd.Parameters.AddWithValue("@self", _invoiceFlag);
+                cmd.ExecuteNonQuery();
             }
             txtmsg.Text = "Successfully Updated.";
         }

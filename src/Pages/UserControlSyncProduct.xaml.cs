@@ -1,8 +1,3 @@
-using VellaZa.BL;
-using VellaZa.Helper;
-using VellaZa.POSEmployee;
-using VellaZa.SyncSetting;
-using VellaZa.Wpf;
 using Newtonsoft.Json;
 using System;
 using System.ComponentModel;
@@ -518,10 +513,10 @@ namespace VellaZa.Pages
                 backgroundWorkerTeam.RunWorkerAsync();
             }
 
-            // More buyers on the server than recorded gives an incremental party sync. Fewer
+            // More buyers on the server than on the device gives an incremental party sync. Fewer
             // server buyers than on the device forces a full resync: the date is cleared and
             // Clicktype is set to 1.
-            if (objpl.buyerCount > objPL.buyerCount)
+            if (objpl.buyerCount > objPL.TotalBuyerCountOffline)
             {
                 backgroundWorkerParty.RunWorkerAsync();
             }
