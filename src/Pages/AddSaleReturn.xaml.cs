@@ -42,12 +42,23 @@ namespace VellaZa.Pages
                 Title = txtpageName.Text = "Confirm Stock";
                 colqty.Header = "Received Qty";
             }
+            backgroundWorkerSave = new BackgroundWorker();
+            backgroundWorkerSave.DoWork += BackgroundWorkerSave_DoWork;
+            backgroundWorkerSave.RunWorkerCompleted += BackgroundWorkerSave_RunWorkerCompleted;
+            // InvoiceDetails can hand over its empty invoice when a button is pressed before the
+            // load has finished.
+            if (objresult == null || objresult.objBill == null || objresult.objBill.objBill == null)
+            {
+                btnsave.IsEnabled = false;
+                txtmsg.Text = "The invoice is not loaded yet.";
+                return;
+            }
             billingNTBPL bill = objresult.objBill.objBill;
             txtinvoiceno.Text = string.IsNullOrEmpty(bill.invoiceNumber) ? bill.sr.ToString() : bill.invoiceNumber;
             txtparty.Text = string.IsNullOrEmpty(bill.keyCmpName) ? bill.customerName : bill.keyCmpName;
             // Only goods lines are offered; other-charge lines are left out. A received stock
             // transfer starts with its full quantities, a return with none.
-            foreach (billingProductNTB p in objresult.objBill.objPrds.Where(p => p.isOthChrgs == 0))
+            foreach (billingProductNTB p in (objresult.objBill.objPrds ?? new List<billingProductNTB>()).Where(p => p.isOthChrgs == 0))
             {
                 mData.Add(new User
                 {
@@ -59,9 +70,6 @@ namespace VellaZa.Pages
             }
             lstproduct.ItemsSource = mData;
             txttotal.Text = billAmount(mData).ToString("0.00");
-            backgroundWorkerSave = new BackgroundWorker();
-            backgroundWorkerSave.DoWork += BackgroundWorkerSave_DoWork;
-            backgroundWorkerSave.RunWorkerCompleted += BackgroundWorkerSave_RunWorkerCompleted;
         }
 
         /// <summary>The entered quantity, capped at the billed one; text that is no number is 0.</summary>

@@ -13,7 +13,8 @@ namespace VellaZa.Pages
     /// <summary>
     /// Party sale, employee-wise (PerformanceReport tile): the sale amount of each employee for a
     /// date range, from viaGetPartySaleEmpWise (same query as the other reports; reply ReportCls
-    /// with objtopPartyEmp, totalQuantity, totalAmount). Built like PartyRecieptEmployeeWise.
+    /// with objtopPartyEmp rows of name and saleAmount, totalQuantity, totalAmount). Built like
+    /// PartyRecieptEmployeeWise.
     /// </summary>
     public partial class PartySaleEmployeeWise : Window
     {

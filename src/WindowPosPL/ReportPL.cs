@@ -69,6 +69,7 @@ namespace WindowPosPL
 
     public class reportPartySaleEmployeeWiseCls
     {
+        public string name { get; set; }
         public decimal saleAmount { get; set; }
         public int Serial { get; set; }
         public string strsaleAmount { get; set; }
