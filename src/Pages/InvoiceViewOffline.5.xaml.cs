@@ -1,6 +1,6 @@
 namespace VellaZa.Pages
 {
-    public partial class InvoiceViewOffline : System.Windows.Window, System.Windows.Markup.IComponentConnector
+    public partial class InvoiceViewOffline : System.Windows.Window
     {
         private void FillPaymentMode()
         {
