@@ -1,8 +1,3 @@
-using VellaZa.HelpClass;
-using VellaZa.HelpClass.PrintCls;
-using VellaZa.Service;
-using VellaZa.ServiceReference;
-using VellaZa.Views;
 using MaterialDesignThemes.Wpf;
 using System;
 using System.Collections.Generic;

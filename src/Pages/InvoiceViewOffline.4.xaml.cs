@@ -1,4 +1,3 @@
-using VellaZa.Class;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,3 @@
-using VellaZa.Classes;
 using MaterialDesignThemes.Wpf;
 using Newtonsoft.Json.Linq;
 using System;

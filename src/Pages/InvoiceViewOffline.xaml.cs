@@ -1,6 +1,5 @@
 using VellaZa.Properties;
 using WindowPosPL;
-using VellaZa.UserControlCs;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

@@ -8,7 +8,6 @@ using System.Windows.Input;
 using WindowPosPL;
 using System.Net;
 using Newtonsoft.Json;
-using VellaZa.PrintTemplate;
 using VellaZa.Pages;
 
 namespace VellaZa.Pages
