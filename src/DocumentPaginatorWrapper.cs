@@ -44,6 +44,9 @@ namespace VellaZa
         public override DocumentPage GetPage(int pageNumber)
         {
             DocumentPage page = paginator.GetPage(pageNumber);
+            // Past the last page the writer gets Missing back, which ends its loop.
+            if (page == DocumentPage.Missing)
+                return page;
             ContainerVisual newpage = new ContainerVisual();
 
             DrawingVisual headerFooter = new DrawingVisual();

@@ -32,9 +32,7 @@ namespace VellaZa
                 grossWeights[index].Text = "G.W. " + item.grossWeight + " / " + item.grossWeightUnit;
                 netWeights[index].Text = "N.W. " + item.netWeight + " / " + item.netWeightUnit;
                 productNames[index].Text = item.productName;
-                // The cast throws InvalidCastException unless every item is really a
-                // productWithTagsTBPL, which aborts the constructor before the window opens.
-                barcodes[index].Code = ((productWithTagsTBPL)item).tagNumber;
+                barcodes[index].Code = item.tagNumber;
             }
         }
 
