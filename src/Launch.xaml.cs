@@ -11,6 +11,9 @@ namespace VellaZa
         public Launch()
         {
             InitializeComponent();
+            // Routed once shown: a window cannot close before the start-up has shown it.
+            Loaded += (s, e) =>
+            {
             if (Properties.Settings.Default.Loginkey.Length > 5)
             {
                 DbConnection objSql = new DbConnection(1);
@@ -24,6 +27,7 @@ namespace VellaZa
                 login.Show();
                 this.Close();
             }
+            };
         }
     }
 }

@@ -590,7 +590,7 @@ namespace VellaZa
             txt.Focus();
             txtboxspltbill = txt;
         }
-        private void SetFocusBorderColour(Button btn, Border brd)
+        private void SetFocusBorderColour(Button btn, Border brd = null)
         {
             clearBorder();
             if (btn != null)

@@ -11,9 +11,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
-using WindowPOS;
 using WindowPosPL;
-using WindowPosPL.OfferPL;
 
 namespace VellaZa
 {

@@ -2,7 +2,6 @@ using VellaZa.Pages;
 using MaterialDesignThemes.Wpf;
 using Microsoft.Win32;
 using Newtonsoft.Json;
-using OfflinePOSPrinting;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -17,7 +16,6 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Threading;
 using WindowPosPL;
-using Label = WindowPosPL.Label;
 
 namespace VellaZa
 {

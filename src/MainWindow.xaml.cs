@@ -17,7 +17,6 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Documents;
 using System.Windows.Input;
 using WindowPosPL;
-using WindowPosPL.FillBillWindow;
 using Path = System.IO.Path;
 
 namespace VellaZa
