@@ -179,7 +179,7 @@ namespace VellaZa
         /// </summary>
         private void labelBarCode_PreviewKeyDown(object sender, KeyEventArgs e)
         {
-            if (!Properties.Settings.Default.BarcodeScan || e.OriginalSource is TextBox)
+            if (!Properties.Settings.Default.BarcodeScan || e.OriginalSource is TextBox || (Keyboard.Modifiers & (ModifierKeys.Control | ModifierKeys.Alt)) != 0)
             {
                 OldBarcode = "";
                 return;
