@@ -347,6 +347,51 @@ namespace VellaZa
         }
 
         /// <summary>
+        /// A click on a bill line opens it in the add-product popup, to be changed (SubmitToliSt
+        /// writes it back at ClickedPos) or removed (Button_Click_Remove).
+        /// </summary>
+        private void ListViewItem_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        {
+            try
+            {
+                User row = ((ListViewItem)sender).DataContext as User;
+                int pos = mData.IndexOf(row);
+                if (pos < 0 || string.IsNullOrEmpty(row.ItemName))
+                {
+                    return;
+                }
+                OpenAddProduct();
+                ClickedPos = pos;
+                isAlreadyAdded = true;
+                objSelected = new ProductPL
+                {
+                    ProdID = Convert.ToInt32(row.ProdId), ProductName = row.ItemName, ProductCode = row.ProductCode, HsnSac = row.HSNSac,
+                    UnitType = row.Unittype, NetAmt = row.Rate, Quantity = row.Quantity, Discount = row.Disccount, Narration = row.Narration,
+                    Cgst = row.CGST, Sgst = row.SGST, Igst = row.IGST, PromoDiscount = Amount(row.Promotion), stkRefSr = row.stkRefSr,
+                    stkRefRefSr = row.stkRefRefSr, availableStock = row.availableStock, objPrdTax = row.objPrdtaxt
+                };
+                txtitemcode.Text = row.ProductCode;
+                txtitemname.Text = row.ItemName;
+                txtunit.Text = row.Unittype;
+                txtnarration.Text = row.Narration;
+                txtrate.Text = RoundDecimal(Amount(row.Rate));
+                txtprdqty.Text = row.Quantity;
+                txtdisscount.Text = row.Disccount;
+                txtpromotion.Text = row.Promotion;
+                txtcgst.Text = row.CGST;
+                txtsgst.Text = row.SGST;
+                txtigst.Text = row.IGST;
+                txtprice.Text = row.Price;
+                txtbillamt.Text = row.BillAmt;
+                OpenPostion = 4;
+                txtprdqty.Focus();
+            }
+            catch (Exception ex)
+            {
+            }
+        }
+
+        /// <summary>
         /// Takes the quantity, discount, rate (when rate editing is on) and narration typed in the
         /// popup, prices the line and adds it to the bill.
         /// </summary>
