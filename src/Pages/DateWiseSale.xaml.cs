@@ -1,4 +1,3 @@
-using VellaZa.Class;
 using MaterialDesignThemes.Wpf;
 using Newtonsoft.Json;
 using System;

@@ -7,7 +7,6 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
 using WindowPosPL;
-using VellaZa.PagesDesktop;
 using System.ComponentModel;
 using Newtonsoft.Json;
 
@@ -355,7 +354,7 @@ namespace VellaZa.Pages
 
         private void BackButton_Click(object sender, RoutedEventArgs e)
         {
-            MainWindow mw = new MainWindow();
+            MainWindow mw = new MainWindow(null, 0);
             mw.Show();
             this.Close();
         }
