@@ -120,15 +120,16 @@ namespace VellaZa.Pages
                     toDate = txttodate.Text;
                     var shortby = chkshortby.Text;
 
-                    // If no sort entry is chosen, SortBy stays empty and is still sent as an empty
+                    // The same codes as the other reports: 3 is count desc, 4 count asc. If no
+                    // sort entry is chosen, SortBy stays empty and is still sent as an empty
                     // parameter.
                     switch (shortby)
                     {
                         case "Count DESC":
-                            SortBy = "2";
+                            SortBy = "3";
                             break;
                         case "Count ASC":
-                            SortBy = "1";
+                            SortBy = "4";
                             break;
                         default:
                             break;
