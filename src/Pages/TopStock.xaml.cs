@@ -120,16 +120,15 @@ namespace VellaZa.Pages
                     toDate = txttodate.Text;
                     var shortby = chkshortby.Text;
 
-                    // The same codes as the other reports: 3 is count desc, 4 count asc. If no
-                    // sort entry is chosen, SortBy stays empty and is still sent as an empty
+                    // If no sort entry is chosen, SortBy stays empty and is still sent as an empty
                     // parameter.
                     switch (shortby)
                     {
                         case "Count DESC":
-                            SortBy = "3";
+                            SortBy = "2";
                             break;
                         case "Count ASC":
-                            SortBy = "4";
+                            SortBy = "1";
                             break;
                         default:
                             break;
