@@ -48,7 +48,7 @@ namespace VellaZa.Pages
         }
         private void Button_Click_OpenOrdersalereturn(object sender, RoutedEventArgs e)
         {
-            // The string passed to OrderHistory picks which kind of order list it shows; each tile
+            // The string passed to StockTransferInwards picks which bill type it lists; each tile
             // here passes a different code.
             StockTransferInwards Window4 = new StockTransferInwards("29");
             Window4.Show();
@@ -119,8 +119,6 @@ namespace VellaZa.Pages
         }
         private void Button_Click_OpenOrderstocktransferinwoords(object sender, RoutedEventArgs e)
         {
-            // Inwards transfers open their own window, not OrderHistory, though a code is still
-            // passed in.
             StockTransferInwards Window4 = new StockTransferInwards("271");
             Window4.Show();
             this.Close();

@@ -405,7 +405,7 @@ namespace VellaZa.Pages
         }
         private void Button_Click_OpenOrder(object sender, RoutedEventArgs e)
         {
-            // The string argument picks which history the OrderHistory window shows; each menu
+            // The string argument picks which bill type StockTransferInwards lists; each menu
             // entry passes its own code.
             StockTransferInwards HHistory = new StockTransferInwards("10");
             HHistory.Show();

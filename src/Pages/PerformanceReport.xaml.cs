@@ -458,8 +458,8 @@ namespace VellaZa.Pages
 
         private void Button_Click_OpenOrder(object sender, RoutedEventArgs e)
         {
-            // OrderHistory is opened with a string code that chooses the list. Here it is "10" for
-            // Orders, "31" for Proforma and "8" for order history.
+            // The bill list is opened with a string code that chooses the bill type. Here it is "10"
+            // for Orders, "31" for Proforma and "8" for order history.
             StockTransferInwards pos = new StockTransferInwards("10");
             pos.Show();
             this.Close();

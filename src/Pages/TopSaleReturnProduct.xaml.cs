@@ -333,7 +333,7 @@ namespace VellaZa.Pages
 
         private void Button_Click_OpenOrder(object sender, RoutedEventArgs e)
         {
-            // The string passed to OrderHistory picks which history is shown. Each menu entry
+            // The string passed to StockTransferInwards picks which bill type is shown. Each menu entry
             // passes its own code.
             StockTransferInwards order = new StockTransferInwards("10");
             order.Show();
