@@ -1,4 +1,3 @@
-using VellaZa.BLL;
 using System;
 using System.Linq;
 using System.Windows;

@@ -4,20 +4,12 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Threading;
-using WindowsPOS;
 using MaterialDesignThemes.Wpf;
 using System.Collections.Generic;
 using System.Printing;
 using System.Windows.Controls.Primitives;
-using VellaZa.Models;
-using VellaZa.Data;
-using VellaZa.Helpers;
-using VellaZa.UserControls;
 using System.Windows.Automation.Peers;
-using static VellaZa.Helpers.Navigation;
 using System.Data.SQLite;
-using Models = VellaZa.Models;
-using static VellaZa.Helpers.ServerHelper;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
 
@@ -28,9 +20,6 @@ namespace VellaZa
     /// </summary>
     public partial class Exchange : Window
     {
-        List<State> lstStateList = new List<State>();
-        bool isselectedState = false;
-
 
         private void txtbx_KeyDownStateSearch(object sender, KeyEventArgs e)
         {

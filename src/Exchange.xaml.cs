@@ -19,7 +19,6 @@ using System.Windows.Media;
 using System.Windows.Media.Animation;
 using System.Windows.Threading;
 using WindowPosPL;
-using WindowPosBLL;
 
 namespace VellaZa
 {
