@@ -379,9 +379,9 @@ namespace VellaZa
         }
 
         /// <summary>
-        /// Takes the quantity, discount, rate (when rate editing is on) and narration typed in the
-        /// popup, prices the line and puts it on the bill. A returned quantity goes in negative and
-        /// may be 0 (nothing returned); a new line needs a quantity above 0.
+        /// Takes the quantity, discount and narration typed in the popup (a typed rate is already in
+        /// objSelected through changeRate), prices the line and puts it on the bill. A returned
+        /// quantity goes in negative and may be 0 (nothing returned); a new line needs one above 0.
         /// </summary>
         private void SubmitToliSt()
         {
@@ -424,11 +424,6 @@ namespace VellaZa
                 }
                 objSelected.Quantity = qty.ToString("G29");
                 objSelected.Discount = CommonFunction.IsDecimal(txtdisscount.Text) ? txtdisscount.Text : "0";
-                string shownRate = CommonFunction.IsDecimal(objSelected.NetAmt) ? RoundDecimal(Convert.ToDecimal(objSelected.NetAmt)) : "";
-                if (Properties.Settings.Default.isEditRate && CommonFunction.IsDecimal(txtrate.Text) && txtrate.Text != shownRate)
-                {
-                    objSelected.NetAmt = txtrate.Text;
-                }
                 objSelected.Narration = txtnarration.Text;
                 ChildWindows_ChildUpdated(GenrateNeprdLst(objSelected));
             }
