@@ -8,7 +8,6 @@ using System.Windows.Input;
 using WindowPosPL;
 using System.Net;
 using Newtonsoft.Json;
-using VellaZa.PrintTemplate;
 using VellaZa.Pages;
 
 namespace VellaZa.Pages
@@ -383,7 +382,7 @@ namespace VellaZa.Pages
         {
             try
             {
-                Purchase window = new Purchase();
+                StockTransferInwards window = new StockTransferInwards("12");
                 window.Show();
                 this.Close();
             }
