@@ -20,10 +20,10 @@ namespace VellaZa.Pages
             objrcpt.Add(r1);
             objrcptPayMod = new System.Collections.Generic.List<WindowPosPL.ReceiptPaymentModeDetails>();
             System.Web.Script.Serialization.JavaScriptSerializer js = new System.Web.Script.Serialization.JavaScriptSerializer();
-            // The stored JSON needs a top-level "json" collection whose entries carry name, pType,
-            // amount and reference.
+            // The stored JSON has a top-level "json" collection whose entries carry name, pType,
+            // amount and reference; billing stores "" (read as null) when it made no entry.
             dynamic result = js.Deserialize<dynamic>(objlst.billPayModJsn);
-            foreach (var item in result["json"])
+            foreach (var item in result == null ? new object[0] : result["json"])
             {
                 // Entries with an empty name, a non-numeric pType or a non-decimal amount are
                 // dropped without notice.
