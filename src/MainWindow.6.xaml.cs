@@ -179,7 +179,7 @@ namespace VellaZa
         /// </summary>
         private void labelBarCode_PreviewKeyDown(object sender, KeyEventArgs e)
         {
-            if (!Properties.Settings.Default.BarcodeScan || e.OriginalSource is TextBox)
+            if (!Properties.Settings.Default.BarcodeScan || e.OriginalSource is TextBox || (Keyboard.Modifiers & (ModifierKeys.Control | ModifierKeys.Alt)) != 0)
             {
                 OldBarcode = "";
                 return;
@@ -340,6 +340,51 @@ namespace VellaZa
                 OpenPostion = 4;
                 txtprdqty.Focus();
                 SetFocusBorderColour(null, brdqty);
+            }
+            catch (Exception ex)
+            {
+            }
+        }
+
+        /// <summary>
+        /// A click on a bill line opens it in the add-product popup, to be changed (SubmitToliSt
+        /// writes it back at ClickedPos) or removed (Button_Click_Remove).
+        /// </summary>
+        private void ListViewItem_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        {
+            try
+            {
+                User row = ((ListViewItem)sender).DataContext as User;
+                int pos = mData.IndexOf(row);
+                if (pos < 0 || string.IsNullOrEmpty(row.ItemName))
+                {
+                    return;
+                }
+                OpenAddProduct();
+                ClickedPos = pos;
+                isAlreadyAdded = true;
+                objSelected = new ProductPL
+                {
+                    ProdID = Convert.ToInt32(row.ProdId), ProductName = row.ItemName, ProductCode = row.ProductCode, HsnSac = row.HSNSac,
+                    UnitType = row.Unittype, NetAmt = row.Rate, Quantity = row.Quantity, Discount = row.Disccount, Narration = row.Narration,
+                    Cgst = row.CGST, Sgst = row.SGST, Igst = row.IGST, PromoDiscount = Amount(row.Promotion), stkRefSr = row.stkRefSr,
+                    stkRefRefSr = row.stkRefRefSr, availableStock = row.availableStock, objPrdTax = row.objPrdtaxt
+                };
+                txtitemcode.Text = row.ProductCode;
+                txtitemname.Text = row.ItemName;
+                txtunit.Text = row.Unittype;
+                txtnarration.Text = row.Narration;
+                txtrate.Text = RoundDecimal(Amount(row.Rate));
+                txtprdqty.Text = row.Quantity;
+                txtdisscount.Text = row.Disccount;
+                txtpromotion.Text = row.Promotion;
+                txtcgst.Text = row.CGST;
+                txtsgst.Text = row.SGST;
+                txtigst.Text = row.IGST;
+                txtprice.Text = row.Price;
+                txtbillamt.Text = row.BillAmt;
+                OpenPostion = 4;
+                txtprdqty.Focus();
             }
             catch (Exception ex)
             {
