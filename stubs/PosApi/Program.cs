@@ -91,7 +91,7 @@ object Sync(HttpRequest r, bool products, bool buyers, bool emps)
 
 string Csv<TRow>(IEnumerable<TRow> rows)
 {
-    var props = typeof(TRow).GetProperties();
+    var props = (rows.FirstOrDefault()?.GetType() ?? typeof(TRow)).GetProperties();
     var sb = new StringBuilder(string.Join(",", props.Select(p => p.Name))).Append('\n');
     foreach (var row in rows)
         sb.Append(string.Join(",", props.Select(p => Convert.ToString(p.GetValue(row) is DateTime d ? d.ToString("dd-MMM-yyyy HH:mm", CI) : p.GetValue(row), CI)?.Replace(",", " ")))).Append('\n');
