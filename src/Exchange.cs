@@ -8,14 +8,10 @@ using Newtonsoft.Json;
 using System.Threading;
 using WindowPosPL;
 using System.Net.NetworkInformation;
-using VellaZa.DataAcess;
-using VellaZa.Printing;
-using VellaZa.Method;
 using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Markup;
 using System.Windows.Threading;
-using VellaZa.BAL;
 using System.Web.Script.Serialization;
 using System.ComponentModel;
 using System.Data;
@@ -739,7 +735,7 @@ namespace VellaZa
         {
             try
             {
-                var MainWindow = new VellaZa.Pages.Purchase();
+                var MainWindow = new VellaZa.Pages.StockTransferInwards("12");
                 MainWindow.Show();
                 Close();
             }

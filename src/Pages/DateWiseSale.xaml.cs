@@ -1,4 +1,3 @@
-using VellaZa.Class;
 using MaterialDesignThemes.Wpf;
 using Newtonsoft.Json;
 using System;
@@ -478,7 +477,7 @@ namespace VellaZa.Pages
         {
             try
             {
-                Purchase sec = new Purchase();
+                StockTransferInwards sec = new StockTransferInwards("12");
                 sec.Show();
                 this.Close();
 

@@ -1,4 +1,3 @@
-using VellaZa.Classes;
 using MaterialDesignThemes.Wpf;
 using Newtonsoft.Json.Linq;
 using System;
@@ -436,7 +435,7 @@ namespace VellaZa.Pages
         {
             try
             {
-                Pages.Purchase window = new Pages.Purchase();
+                Pages.StockTransferInwards window = new Pages.StockTransferInwards("12");
                 window.Show();
                 this.Close();
             }
