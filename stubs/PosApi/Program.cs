@@ -12,7 +12,6 @@ var db = JsonSerializer.Deserialize<Data>(File.ReadAllText(Path.Combine(AppConte
 var bills = new List<Bill>();
 var otps = new Dictionary<string, string>();
 var dayEnded = new HashSet<string>();
-var mails = new List<string>();
 var gate = new SemaphoreSlim(1);
 int[] saleTypes = { 0, 3, 6, 8 }, returnTypes = { 18, 29 };
 
@@ -222,7 +221,7 @@ object InvoiceView(Bill b)
 // Login and licence: the licence check always refuses.
 api.MapGet("CheckLoginPOSN", (HttpRequest r) =>
 {
-    var e = db.employees.FirstOrDefault(x => x.LoginID.Equals(Uri.UnescapeDataString(Q(r, "EmailId")), StringComparison.OrdinalIgnoreCase));
+    var e = db.employees.FirstOrDefault(x => x.LoginID.Equals(Uri.UnescapeDataString(Q(r, "EmailId")), StringComparison.OrdinalIgnoreCase) && x.Password == Uri.UnescapeDataString(Q(r, "Password")));
     return J(new { LoginIntStatus = 2, LoginSuccess = false, isIPAddresLogin = true, Userid = e?.UserID ?? 0, Name = e?.Name ?? "", LoginID = e?.LoginID ?? "", Mobile = e?.Mobile ?? "" });
 });
 api.MapGet("SendOTP", (HttpRequest r) =>
@@ -356,7 +355,7 @@ api.MapGet("SendGstMsgMobileN", (HttpRequest r) =>
     var to = Q(r, "Email").Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
     if (b == null) return T("Failed! Invoice not found.");
     if (to.Length == 0 || to.Any(m => !m.Contains('@'))) return T("Failed! Enter a valid e-mail address.");
-    mails.Add($"{b.S("InVoiceNo")} -> {string.Join(",", to)}");
+    Console.WriteLine($"Invoice {b.S("InVoiceNo")} e-mailed to {string.Join(", ", to)}");
     return T("1");
 });
 api.MapGet("viaDelCustomerInvoice", (HttpRequest r) =>
@@ -464,13 +463,22 @@ api.MapGet("viaGetTopStocks", (HttpRequest r) =>
     rows = Q(r, "SortBy") == "1" ? rows.OrderBy(x => x.ttQty).ToList() : rows.OrderByDescending(x => x.ttQty).ToList();
     return Report(r, rows, new { objtopsellingproduct = rows, totalQuantity = rows.Sum(x => x.ttQty), totalAmount = rows.Sum(x => x.ttAmt) });
 });
-api.MapGet("viaGetPartyReceiptEmpWise", (HttpRequest r) =>
+IResult ByEmployee(HttpRequest r, Func<Bill, decimal> amount)
 {
-    if (Auth(r) == null) return Denied();
     var rows = Range(r).Where(Sale).GroupBy(b => EmpName(b.S("sBy") != "" ? b.S("sBy") : b.S("cBy"))).Where(g => Has(g.Key, Q(r, "buyerTxt")))
-        .Select(g => new { name = g.Key, bills = (decimal)g.Count(), saleAmount = g.Sum(b => b.N("paidAmt")) }).ToList();
+        .Select(g => new { name = g.Key, bills = (decimal)g.Count(), saleAmount = g.Sum(amount) }).ToList();
     rows = Sort(Q(r, "SortBy"), rows, x => x.saleAmount, x => x.bills);
     return Report(r, rows, new { objtopPartyEmp = rows, totalQuantity = rows.Sum(x => x.bills), totalAmount = rows.Sum(x => x.saleAmount) });
+}
+api.MapGet("viaGetPartyReceiptEmpWise", (HttpRequest r) => Auth(r) == null ? Denied() : ByEmployee(r, b => b.N("paidAmt")));
+api.MapGet("viaGetPartySaleEmpWise", (HttpRequest r) => Auth(r) == null ? Denied() : ByEmployee(r, b => b.N("ttBilAmt")));
+api.MapGet("viaGetCategoryWiseSale", (HttpRequest r) =>
+{
+    if (Auth(r) == null) return Denied();
+    var rows = Range(r).Where(Sale).SelectMany(b => b.lines).GroupBy(l => Category(l.productID)).Where(g => Has(g.Key, Q(r, "buyerTxt")))
+        .Select(g => new { prdCategory = g.Key, qty = g.Sum(l => l.qty), netAmt = g.Sum(l => l.amt - l.disAmt) }).ToList();
+    rows = Sort(Q(r, "SortBy"), rows, x => x.netAmt, x => x.qty);
+    return Report(r, rows, new { objSkuWise = rows, productCount = (decimal)rows.Count, qtySum = rows.Sum(x => x.qty), netAmtSum = rows.Sum(x => x.netAmt) });
 });
 api.MapGet("viaGetOutstandingReport", (HttpRequest r) => Auth(r) == null ? Denied() : Outstanding(r, true));
 api.MapGet("viaGetOutstandingPaymentReport", (HttpRequest r) => Auth(r) == null ? Denied() : Outstanding(r, false));
