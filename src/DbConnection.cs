@@ -213,6 +213,46 @@ namespace VellaZa
                 productId, search ?? "");
         }
 
+        /// <summary>The billing screens' product list: local products whose code or name holds the search text.</summary>
+        public List<ProductPL> getProductLst(string search)
+        {
+            return Products("ProductCode like '%' || @p0 || '%' or ProductName like '%' || @p0 || '%' order by ProductName limit 200", search);
+        }
+
+        /// <summary>
+        /// The item-code search: the product of that code, else the product holding a tag (serial) of that
+        /// number, carrying the tag's rate, narration and number.
+        /// </summary>
+        public List<ProductPL> getProductByCode(string code)
+        {
+            List<ProductPL> found = Products("ProductCode = @p0 collate nocase", code);
+            if (found.Count > 0)
+                return found;
+            found = Products("ProdID in (select productID from productWithTagsTB where tagNumber = @p0 collate nocase)", code);
+            foreach (productWithTagsTBPL tag in found.SelectMany(p => getProductTagList(p.ProdID, code)).Where(t => string.Equals(t.tagNumber, code, StringComparison.OrdinalIgnoreCase)))
+            {
+                ProductPL p = found.First(x => x.ProdID == tag.productID);
+                p.NetAmt = tag.sellRate.ToString("G29");
+                p.Narration = tag.narration;
+                p.ProductCode = tag.tagNumber;
+                p.productBatchTBSr = tag.sr;
+                p.stkRefSr = tag.tagNumber ?? "";
+            }
+            return found;
+        }
+
+        private List<ProductPL> Products(string where, string value)
+        {
+            return Query("select * from ProductTB where " + where,
+                dr => new ProductPL
+                {
+                    ProdID = Int(dr, "ProdID"), ProductName = Str(dr, "ProductName"), ProductCode = Str(dr, "ProductCode"), HsnSac = Str(dr, "HsnSac"),
+                    UnitType = Str(dr, "UnitType"), MRP = Str(dr, "MRP"), NetAmt = Str(dr, "NetAmt"), ItemType = Int(dr, "ItemType"),
+                    availableStock = Int(dr, "availableStock"), PromoDiscount = Dec(dr, "PromoDiscount"), stkRefSr = "", stkRefRefSr = ""
+                },
+                value ?? "");
+        }
+
         /// <summary>
         /// Products stored by a first sync that never completed (no LastSyncDate yet) are dropped at
         /// start-up, so the next product sync downloads the whole list again.

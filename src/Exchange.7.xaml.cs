@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using System.Data.SQLite;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
@@ -35,7 +34,7 @@ namespace VellaZa
 
         private void BackgroundWorker1_DoWorkProductList(object sender, DoWorkEventArgs e)
         {
-            e.Result = ProductsWhere("ProductCode like @p0 or ProductName like @p0 order by ProductName limit 200", "%" + e.Argument + "%");
+            e.Result = objSql.getProductLst((string)e.Argument);
         }
 
         private void BackgroundWorker1_RunWorkerCompletedProductList(object sender, RunWorkerCompletedEventArgs e)
@@ -159,22 +158,7 @@ namespace VellaZa
         {
             string code = "";
             this.Dispatcher.Invoke(() => { code = txtitemcode.Text.Trim(); });
-            List<ProductPL> found = ProductsWhere("ProductCode = @p0 collate nocase", code);
-            if (found.Count == 0)
-            {
-                found = ProductsWhere("ProdID in (select productID from productWithTagsTB where tagNumber = @p0 collate nocase)", code);
-                foreach (productWithTagsTBPL tag in found.SelectMany(p => objSql.getProductTagList(p.ProdID, code)).Where(t => string.Equals(t.tagNumber, code, StringComparison.OrdinalIgnoreCase)))
-                {
-                    ProductPL p = found.First(x => x.ProdID == tag.productID);
-                    p.NetAmt = tag.sellRate.ToString("G29");
-                    p.Narration = tag.narration;
-                    p.ProductCode = tag.tagNumber;
-                    p.productBatchTBSr = tag.sr;
-                    p.stkRefRefSr = "";
-                    p.stkRefSr = tag.tagNumber ?? "";
-                }
-            }
-            e.Result = found;
+            e.Result = objSql.getProductByCode(code);
         }
 
         private void BackgroundWorkerSearch_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
@@ -210,39 +194,6 @@ namespace VellaZa
             }
         }
 
-        /// <summary>Products of the local product table (filled by the product sync) matching the condition.</summary>
-        private List<ProductPL> ProductsWhere(string condition, string value)
-        {
-            List<ProductPL> list = new List<ProductPL>();
-            using (SQLiteConnection con = new SQLiteConnection(objSql.getOfflineBillingnTB()))
-            {
-                con.Open();
-                SQLiteCommand cmd = new SQLiteCommand("select * from ProductTB where " + condition, con);
-                cmd.Parameters.AddWithValue("@p0", value ?? "");
-                using (SQLiteDataReader dr = cmd.ExecuteReader())
-                {
-                    while (dr.Read())
-                    {
-                        list.Add(new ProductPL
-                        {
-                            ProdID = Convert.ToInt32(dr["ProdID"]),
-                            ProductName = dr["ProductName"].ToString(),
-                            ProductCode = dr["ProductCode"].ToString(),
-                            HsnSac = dr["HsnSac"].ToString(),
-                            UnitType = dr["UnitType"].ToString(),
-                            MRP = dr["MRP"].ToString(),
-                            NetAmt = dr["NetAmt"].ToString(),
-                            ItemType = dr["ItemType"] == DBNull.Value ? 0 : Convert.ToInt32(dr["ItemType"]),
-                            availableStock = dr["availableStock"] == DBNull.Value ? 0 : Convert.ToInt32(dr["availableStock"]),
-                            PromoDiscount = dr["PromoDiscount"] == DBNull.Value ? 0 : Convert.ToDecimal(dr["PromoDiscount"]),
-                            stkRefSr = "",
-                            stkRefRefSr = ""
-                        });
-                    }
-                }
-            }
-            return list;
-        }
         #endregion
 
         #region product entry

@@ -188,5 +188,23 @@ namespace VellaZa.Tests
             Assert.Equal("0902", db.getProductTax(11, "Goa", "Kerala")[0].HsnSac);
             Assert.Equal(5.5m, db.getProductTax(12, "Goa", "Kerala")[0].taxPercent);
         }
+
+        [Fact]
+        public void BillingProductSearchFindsByNameCodeOrTag()
+        {
+            db.AddUsers(new List<ProductPL>
+            {
+                new ProductPL { ProdID = 21, ProductName = "Green Tea", ProductCode = "GT01", NetAmt = "120", MRP = "150" },
+                new ProductPL { ProdID = 22, ProductName = "Ring", ProductCode = "RG01", NetAmt = "900", MRP = "1000" }
+            }, 1);
+            db.AddProductTags(new List<productWithTagsTBPL> { new productWithTagsTBPL { sr = 5, productID = 22, tagNumber = "RG01-0007", sellRate = 950m, narration = "size 7" } });
+
+            Assert.Equal(new[] { "Green Tea" }, db.getProductLst("tea").Select(p => p.ProductName));
+            Assert.Equal(2, db.getProductLst("").Count);
+            Assert.Equal("120", db.getProductByCode("gt01").Single().NetAmt);
+            ProductPL tagged = db.getProductByCode("RG01-0007").Single();
+            Assert.Equal(new object[] { 22, "RG01-0007", "950", "size 7", 5 }, new object[] { tagged.ProdID, tagged.stkRefSr, tagged.NetAmt, tagged.Narration, tagged.productBatchTBSr });
+            Assert.Empty(db.getProductByCode("RG01-0008"));
+        }
     }
 }
