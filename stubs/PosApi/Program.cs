@@ -198,7 +198,7 @@ object InvoiceView(Bill b)
         CURRENCYNAME = "INDIAN RUPEE", CURRENCYSYMBOL = "₹", EwayBillNo = "", buyerOrderNo = "", hideInvcProdHsnTaxLst = false, stateCode = o.fieldValueTxt.Length > 2 ? o.fieldValueTxt[..2] : ""
     };
     var adr = new List<object> { new { billAdrsType = 1, name = b.S("keyCmpName") != "" ? b.S("keyCmpName") : b.S("customerName"), address1 = b.S("keyCmpAdress"), location = b.S("keyCmpLocation"), city = b.S("keyCmpCity"), state = b.S("keyCmpState"), pinCode = b.S("keyCmpPincode"), gstNo = b.S("gstNo") } };
-    if (b.S("DelAddress") != "") adr.Add(new { billAdrsType = 3, name = b.S("customerName"), address1 = b.S("DelAddress"), location = "", city = b.S("DelCity"), state = b.S("DelState"), pinCode = b.S("DelPincode"), gstNo = "" });
+    if (b.S("DelAddress") != "") adr.Add(new { billAdrsType = 2, name = b.S("customerName"), address1 = b.S("DelAddress"), location = "", city = b.S("DelCity"), state = b.S("DelState"), pinCode = b.S("DelPincode"), gstNo = "" });
     return new
     {
         invoiceName = "", showContactInfoType = 1, TTPrdDisAmt = prds.Sum(p => p.disAmt), TTPrdDisAmtMRP = prds.Sum(p => p.MRPdisAmt),
