@@ -167,6 +167,12 @@ List<Cash> CashRows(string user) => db.cash.Concat(bills.Where(b => b.S("cBy") =
     outletName = Buyer(b), payMode = "Cash", remarks = b.S("InVoiceNo"), CreateDt = b.billDate
 }).Where(c => c.DepositAmount != 0)).OrderBy(c => c.CreateDt).ToList();
 
+// The amount in words, as the program's own offline view writes it under the currency name: "One Thousand Fifty ".
+string Words(long n) => n < 20 ? new[] { "", "One", "Two", "Three", "Four", "Five", "Six", "Seven", "Eight", "Nine", "Ten", "Eleven", "Twelve", "Thirteen", "Fourteen", "Fifteen", "Sixteen", "Seventeen", "Eighteen", "Nineteen" }[n]
+    : n < 100 ? new[] { "Twenty", "Thirty", "Forty", "Fifty", "Sixty", "Seventy", "Eighty", "Ninety" }[n / 10 - 2] + " " + Words(n % 10) : n < 1000 ? Words(n / 100) + " Hundred " + Words(n % 100)
+    : n < 100000 ? Words(n / 1000) + " Thousand " + Words(n % 1000) : n < 10000000 ? Words(n / 100000) + " Lakh " + Words(n % 100000) : Words(n / 10000000) + " Crore " + Words(n % 10000000);
+string InWords(decimal d) => string.Concat(Words((long)Math.Round(Math.Abs(d))).Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(w => w + " "));
+
 object InvoiceView(Bill b)
 {
     var o = db.outlet;
@@ -195,7 +201,7 @@ object InvoiceView(Bill b)
         balnceAmt = b.N("ttBilAmt") - b.N("paidAmt") - b.N("tdsAmt"), reverseAmt = 0m, billRemarks = b.S("billRemarks"), payRemarks = b.S("PaymentRemarks"),
         issuedByName = EmpName(b.S("cBy")), assignTo = int.TryParse(b.S("sBy"), out var s) ? s : 0, assignToName = EmpName(b.S("sBy")),
         assignToMobile = db.employees.FirstOrDefault(e => e.UserID.ToString() == b.S("sBy"))?.Mobile ?? "", assignToLoginID = db.employees.FirstOrDefault(e => e.UserID.ToString() == b.S("sBy"))?.LoginID ?? "",
-        CURRENCYNAME = "INDIAN RUPEE", CURRENCYSYMBOL = "₹", EwayBillNo = "", buyerOrderNo = "", hideInvcProdHsnTaxLst = false, stateCode = o.fieldValueTxt.Length > 2 ? o.fieldValueTxt[..2] : ""
+        WordAmt = InWords(b.N("ttBilAmt")), CURRENCYNAME = "INDIAN RUPEE", CURRENCYSYMBOL = "₹", EwayBillNo = "", buyerOrderNo = "", hideInvcProdHsnTaxLst = false, stateCode = o.fieldValueTxt.Length > 2 ? o.fieldValueTxt[..2] : ""
     };
     var adr = new List<object> { new { billAdrsType = 1, name = b.S("keyCmpName") != "" ? b.S("keyCmpName") : b.S("customerName"), address1 = b.S("keyCmpAdress"), location = b.S("keyCmpLocation"), city = b.S("keyCmpCity"), state = b.S("keyCmpState"), pinCode = b.S("keyCmpPincode"), gstNo = b.S("gstNo") } };
     if (b.S("DelAddress") != "") adr.Add(new { billAdrsType = 2, name = b.S("customerName"), address1 = b.S("DelAddress"), location = "", city = b.S("DelCity"), state = b.S("DelState"), pinCode = b.S("DelPincode"), gstNo = "" });
