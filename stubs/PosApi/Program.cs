@@ -219,7 +219,7 @@ object InvoiceView(Bill b)
             objTxNumbers = o.objTax.Select(t => new { taxname = t.fieldName, taxNumber = t.fieldValueTxt }),
             objBranchTaxNum = o.objTax.Select(t => new { fieldName = t.fieldName, fieldValue = t.fieldValueTxt, taxNumFor = 1 }),
             objDispatch = new { dispatchByType = 0, ewayNo = "" },
-            objRvrseBillLst = new List<object>()
+            objRvrseBillLst = bills.Where(x => Ret(x) && x.S("DraftInvoiceSr") == b.sr.ToString()).Select(BillHead)
         }
     };
 }
