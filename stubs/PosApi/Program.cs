@@ -183,7 +183,7 @@ object InvoiceView(Bill b)
         {
             sr = i + 1, l.productID, name = l.productName, HsnSac = l.hsnSac, l.narration, netRate = l.rat, l.qty, netAmt = l.amt, l.disAmt, l.disPer, ttTaxAmt = l.ttTxAmt,
             ttTaxPer = l.ttTxPer, l.unit, ProductCode = l.stkRefSr != "" ? l.stkRefSr : l.ProductCode, tagNumber = l.stkRefSr, grossAmt = gross,
-            MRPdisAmt = l.disPer > 0 ? gross * l.qty * l.disPer / 100 : 0, isOthChrgs = 0, isComboPrd = false, itemCode = l.ProductCode, ImgUrl = "", expQty = l.qty, ttQty = l.qty
+            MRPdisAmt = l.disPer > 0 ? gross * l.qty * l.disPer / 100 : 0, isOthChrgs = 0, isComboPrd = false, itemCode = l.ProductCode, PromoDiscount = l.PromoPer, ImgUrl = "", expQty = l.qty, ttQty = l.qty
         };
     }).ToList();
     JsonArray Arr(string k) { try { return JsonNode.Parse(b.S(k))?["json"]?.AsArray() ?? new(); } catch { return new(); } }
@@ -315,7 +315,7 @@ api.MapPost("generateOrder", async (HttpRequest r) =>
     b.lines = Arr("prodtJsn").Select(n => new Line
     {
         productID = (int)Dec(V(n, "productID")), productName = V(n, "productName"), hsnSac = V(n, "hsnSac"), narration = V(n, "narration"), unit = V(n, "unit"), stkRefSr = V(n, "stkRefSr"),
-        ProductCode = V(n, "ProductCode"), rat = Dec(V(n, "rat")), qty = Dec(V(n, "qty")), amt = Dec(V(n, "amt")), disAmt = Dec(V(n, "disAmt")), disPer = Dec(V(n, "disPer")), ttTxAmt = Dec(V(n, "ttTxAmt")), ttTxPer = Dec(V(n, "ttTxPer"))
+        ProductCode = V(n, "ProductCode"), rat = Dec(V(n, "rat")), qty = Dec(V(n, "qty")), amt = Dec(V(n, "amt")), disAmt = Dec(V(n, "disAmt")), disPer = Dec(V(n, "disPer")), ttTxAmt = Dec(V(n, "ttTxAmt")), ttTxPer = Dec(V(n, "ttTxPer")), PromoPer = Dec(V(n, "PromoPer"))
     }).ToList();
     b.pays = Arr("billPayModJsn").Select(n => new Pay { pType = (short)Dec(V(n, "pType")), amount = Dec(V(n, "amount")), name = V(n, "name"), reference = V(n, "reference") }).ToList();
     // A bill for a buyer the server does not know yet adds that buyer, as the next sync will bring it.
@@ -521,5 +521,5 @@ class Bill
     public string S(string k) => f.GetValueOrDefault(k) ?? "";
     public decimal N(string k) => decimal.TryParse(S(k), NumberStyles.Any, CultureInfo.InvariantCulture, out var d) ? d : 0;
 }
-class Line { public int productID; public string productName, hsnSac, narration, unit, stkRefSr, ProductCode; public decimal rat, qty, amt, disAmt, disPer, ttTxAmt, ttTxPer; }
+class Line { public int productID; public string productName, hsnSac, narration, unit, stkRefSr, ProductCode; public decimal rat, qty, amt, disAmt, disPer, ttTxAmt, ttTxPer, PromoPer; }
 class Pay { public short pType; public decimal amount; public string name, reference; }
