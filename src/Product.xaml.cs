@@ -28,6 +28,11 @@ namespace VellaZa
         /// </summary>
         private BackgroundWorker backgroundWorker1;
         /// <summary>
+        /// Built with a null first argument and 0 as soon as this window is created, before the
+        /// constructor body runs.
+        /// </summary>
+        public MainWindow Mainwin = new MainWindow(null, 0);
+        /// <summary>
         /// Raised with the chosen product; a caller must subscribe before the user picks a row, or
         /// the Invoke call throws.
         /// </summary>
