@@ -188,6 +188,8 @@ namespace VellaZa
                     this.objresult = objresult;
                     InitializeComponent();
 
+                    MessageBox.Show("Home Page");
+
                    
                     objSql = new DbConnection(0);
                     txtpendingupload.Text = objSql.getPendingOrdersCount() + "";
