@@ -354,7 +354,7 @@ namespace VellaZa.Pages
 
         private void BackButton_Click(object sender, RoutedEventArgs e)
         {
-            MainWindow mw = new MainWindow(null, 0);
+            MainWindow mw = new MainWindow();
             mw.Show();
             this.Close();
         }
