@@ -191,7 +191,11 @@ namespace VellaZa
             {
                 OldBarcode += (char)('A' + (e.Key - Key.A));
             }
-            else
+            else if (e.Key == Key.OemMinus || e.Key == Key.Subtract)
+            {
+                OldBarcode += "-";
+            }
+            else if (e.Key != Key.LeftShift && e.Key != Key.RightShift)
             {
                 OldBarcode = "";
             }
