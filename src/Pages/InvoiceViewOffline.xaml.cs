@@ -77,12 +77,12 @@ namespace VellaZa.Pages
             if (PrintType == "80MM")
             {
                 var log = new MultiPrint80MM(objresult);
-                log.Show();
+                try { log.Show(); } catch (InvalidOperationException) { } // an auto-printed window has closed itself
             }
             else if (PrintType == "72MM")
             {
                 var log = new Multiprint(objresult);
-                log.Show();
+                try { log.Show(); } catch (InvalidOperationException) { }
             }
             else if (PrintType == "768CM")
             {
