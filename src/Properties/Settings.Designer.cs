@@ -172,7 +172,7 @@ namespace VellaZa.Properties
 
         [global::System.Configuration.UserScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("80MM")]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
         public string PaperSize
         {
             get { return ((string)(this["PaperSize"])); }
