@@ -1,5 +1,5 @@
 // Stand-in for the MaterialDesignThemes package (not served by the package registry here).
-// It holds only what VellaZa uses: PackIcon with Kind, HintAssist.Hint, DrawerHost and the styles of Themes/MaterialDesign.xaml.
+// It holds only what VellaZa uses: PackIcon with Kind, HintAssist.Hint, DrawerHost and the resources of Themes/MaterialDesign.xaml.
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Markup;
