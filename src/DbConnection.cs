@@ -458,6 +458,12 @@ namespace VellaZa
                 isSalePersonLogin, allowPOSBillingNumbers);
         }
 
+        /// <summary>The billing mode and salesperson choice of OtherSettings.</summary>
+        public void InsertSettingsTB(int DefaultBillType, int SalePerson)
+        {
+            Execute("insert or ignore into SettingsTB (id) values (1); update SettingsTB set DefaultBillType = @p0, SalePerson = @p1 where id = 1", DefaultBillType, SalePerson);
+        }
+
         public void InsertPrintSettingsTB(int AutoPrint, int KOTPrint)
         {
             Execute("insert or ignore into SettingsTB (id) values (1); update SettingsTB set AutoPrint = @p0, KOTPrint = @p1 where id = 1", AutoPrint, KOTPrint);

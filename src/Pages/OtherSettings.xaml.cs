@@ -1,6 +1,5 @@
 using MaterialDesignThemes.Wpf;
 using System;
-using System.Data.SQLite;
 using System.Windows;
 using System.Windows.Controls;
 using WindowPosPL;
@@ -106,17 +105,7 @@ namespace VellaZa.Pages
             {
                 _invoiceFlag = 0;
             }
-            // Both go to the settings row the constructor read them from (DefaultBillType and
-            // SalePerson), opened the way InsertProduct opens the local database.
-            using (SQLiteConnection con = new SQLiteConnection(objSql.getOfflineBillingnTB()))
-            {
-                con.Open();
-                SQLiteCommand cmd = con.CreateCommand();
-                cmd.CommandText = "insert or ignore into SettingsTB (id) values (1); update SettingsTB set DefaultBillType = @bill, SalePerson = @self where id = 1";
-                cmd.Parameters.AddWithValue("@bill", _settingsTB);
-                cmd.Parameters.AddWithValue("@self", _invoiceFlag);
-                cmd.ExecuteNonQuery();
-            }
+            objSql.InsertSettingsTB(_settingsTB, _invoiceFlag);
             txtmsg.Text = "Successfully Updated.";
         }
 

@@ -155,15 +155,16 @@ namespace VellaZa.Tests
         }
 
         [Fact]
-        public void LoginAndPrinterSettingsKeepEachOthersValues()
+        public void LoginPrinterAndOtherSettingsKeepEachOthersValues()
         {
             db.InsertSettingsTBAll(1, "8,18");
             db.InsertPrintSettingsTB(1, 1);
+            db.InsertSettingsTB(2, 0);
             db.InsertSettingsTBAll(1, "8");
 
             int billType, salePerson, autoPrint, kotPrint;
             db.getSettingsTB(out billType, out salePerson, out autoPrint, out kotPrint);
-            Assert.Equal(new[] { 0, 1, 1, 1 }, new[] { billType, salePerson, autoPrint, kotPrint });
+            Assert.Equal(new[] { 2, 1, 1, 1 }, new[] { billType, salePerson, autoPrint, kotPrint });
             Assert.Equal("8", db.getSettingsTBAll().allowPOSBillingNumbers);
         }
 
