@@ -147,6 +147,9 @@ namespace VellaZa
                 {
                     message = found[0].ProductCode + " is already on the bill";
                 }
+                // Enter in the item-code box leaves the step at 0 (OpenEnterKey's fallback); the
+                // box goes back to the item-code step for the next code.
+                OpenPostion = 1;
                 txtmsgProduct.Text = message;
                 txtmsgProduct.Foreground = Brushes.Red;
                 txtmsgProduct.Visibility = Visibility.Visible;
@@ -340,6 +343,7 @@ namespace VellaZa
                 txtbillamt.Text = row.BillAmt;
                 OpenPostion = 4;
                 txtprdqty.Focus();
+                e.Handled = true;
             }
             catch (Exception ex)
             {
