@@ -6,6 +6,7 @@ using System.Linq;
 using System.Printing;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Xps;
@@ -173,7 +174,7 @@ namespace VellaZa.Pages
             txtaddress3 = AddText(seller);
             txtMobile = AddText(seller);
             txtemail = AddText(seller);
-            lsttax = new ListView();
+            lsttax = CreateList(null, "taxname");
             seller.Children.Add(lsttax);
             invoice.Children.Add(seller);
 
@@ -200,7 +201,7 @@ namespace VellaZa.Pages
             txtbuyeraddress3 = AddText(buyer);
             txtbuyermobile = AddText(buyer);
             txtbuyeremail = AddText(buyer);
-            lstbuyertax = new ListView();
+            lstbuyertax = CreateList(null, "taxname");
             buyer.Children.Add(lstbuyertax);
             invoice.Children.Add(buyer);
 
@@ -218,27 +219,28 @@ namespace VellaZa.Pages
             txtnoofitem = AddText(items);
             txtposid = AddText(items);
             txttime = AddText(items);
-            txtrateheading = AddText(items);
-            lstproduct = new ListView();
+            txtrateheading = new TextBlock { Text = "Rate" };
+            lstproduct = CreateList(new object[] { "Item Code", "Product", "Narration", "HSN/SAC", "Qty", txtrateheading, "Disc", "Tax", "Amount" },
+                "ItemCode", "ProductName", "narration", "HSNSAC", "Quantity", "Rate", "DisPer", "Tax", "Amount");
             items.Children.Add(lstproduct);
             txtsubtotalQty = AddText(items);
             txtsubtotal = AddText(items);
             invoice.Children.Add(items);
 
-            lstprdtax = new ListView();
+            lstprdtax = CreateList(null, "TaxName", "TaxAmt");
             brdtax = new Border { Child = lstprdtax };
             invoice.Children.Add(brdtax);
 
             StackPanel payment = new StackPanel();
             txtpaybleAmt = AddText(payment);
             txtamtword = AddText(payment);
-            lstpaymentmode = new ListView();
+            lstpaymentmode = CreateList(null, "strReceiptSr", "PaymendMode");
             payment.Children.Add(lstpaymentmode);
             txtpaidAmt = AddText(payment);
             txtblanceamt = AddText(payment);
             invoice.Children.Add(payment);
 
-            lstprdtaxmrp = new ListView();
+            lstprdtaxmrp = CreateList(null, "TaxName", "TaxAmt");
             brdtaxmrp = new Border { Child = lstprdtaxmrp };
             invoice.Children.Add(brdtaxmrp);
 
@@ -269,7 +271,7 @@ namespace VellaZa.Pages
             tax3.Children.Add(grdtax3);
             brdtax3 = new Border { Child = tax3 };
             AddColumn(grdhsn, brdtax3);
-            lsthsn = new ListView();
+            lsthsn = CreateList(null, "HSNSEC", "Disscount", "Taxvalue", "Tax1Rate", "Tax1Amount", "Tax2Rate", "Tax2Amount", "Tax3Rate", "Tax3Amount");
             Grid.SetRow(lsthsn, 1);
             Grid.SetColumnSpan(lsthsn, grdhsn.ColumnDefinitions.Count);
             grdhsn.Children.Add(lsthsn);
@@ -344,6 +346,24 @@ namespace VellaZa.Pages
             TextBlock text = new TextBlock { TextWrapping = TextWrapping.Wrap };
             panel.Children.Add(text);
             return text;
+        }
+
+        private static ListView CreateList(object[] headers, params string[] members)
+        {
+            // One column per member, bound by name, so a row shows its values rather than the
+            // name of its type. Without headers the heading row is hidden: those lists either
+            // need none or, like the HSN list, have their headings in the grid above them.
+            GridView view = new GridView();
+            for (int i = 0; i < members.Length; i++)
+            {
+                view.Columns.Add(new GridViewColumn { Header = headers == null ? null : headers[i], DisplayMemberBinding = new Binding(members[i]) });
+            }
+            if (headers == null)
+            {
+                view.ColumnHeaderContainerStyle = new Style(typeof(GridViewColumnHeader));
+                view.ColumnHeaderContainerStyle.Setters.Add(new Setter(UIElement.VisibilityProperty, Visibility.Collapsed));
+            }
+            return new ListView { View = view };
         }
 
         private static void AddColumn(Grid grid, UIElement element)
