@@ -154,7 +154,7 @@ namespace VellaZa.Pages
             root.Children.Add(pgrinvoice);
 
             stkinvoice = new StackPanel { Orientation = Orientation.Horizontal, HorizontalAlignment = HorizontalAlignment.Right };
-            brdgenrateinvoice = new Border { Padding = new Thickness(10), Cursor = Cursors.Hand, Child = new TextBlock { Text = "Generate Invoice" } };
+            brdgenrateinvoice = new Border { Padding = new Thickness(10), Cursor = Cursors.Hand, Child = new TextBlock { Text = "Generate Invoice" }, Visibility = Visibility.Collapsed };
             brdgenrateinvoice.MouseLeftButtonUp += Button_Click_genrateinvoice;
             stkinvoice.Children.Add(brdgenrateinvoice);
             stkinvoice.Children.Add(CreateMenuItem("Print", PrintSimpleTextButton_Click));

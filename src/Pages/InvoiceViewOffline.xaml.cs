@@ -64,7 +64,9 @@ namespace VellaZa.Pages
 
         private void Button_Click_genrateinvoice(object sender, RoutedEventArgs e)
         {
-            
+            MainWindow newWindow = new MainWindow(objresult, 0);
+            newWindow.Show();
+            this.Close();
         }
 
         private void Print()
