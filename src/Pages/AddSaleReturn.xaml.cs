@@ -57,14 +57,16 @@ namespace VellaZa.Pages
             txtinvoiceno.Text = string.IsNullOrEmpty(bill.invoiceNumber) ? bill.sr.ToString() : bill.invoiceNumber;
             txtparty.Text = string.IsNullOrEmpty(bill.keyCmpName) ? bill.customerName : bill.keyCmpName;
             // Only goods lines are offered; other-charge lines are left out. A received stock
-            // transfer starts with its full quantities, a return with none.
+            // transfer starts with its full quantities, a return with none. The line's disPer is
+            // its discount and promotion together (billing adds PromoPer into it), so
+            // PromoDiscount, the promotion alone, is not taken again.
             foreach (billingProductNTB p in (objresult.objBill.objPrds ?? new List<billingProductNTB>()).Where(p => p.isOthChrgs == 0))
             {
                 mData.Add(new User
                 {
                     Sr = mData.Count + 1, ProdId = p.productID + "", ItemName = p.name, HSNSac = p.HsnSac,
                     ttQuantity = p.qty.ToString("G29"), Quantity = type == 3 ? p.qty.ToString("G29") : "0",
-                    Rate = p.netRate.ToString("G29"), Unittype = p.unit, ProductCode = p.ProductCode,
+                    Rate = p.netRate.ToString("G29"), Disccount = p.disPer.ToString("G29"), Unittype = p.unit, ProductCode = p.ProductCode,
                     stkRefSr = p.tagNumber, stkRefRefSr = "", Narration = p.narration
                 });
             }
@@ -88,12 +90,22 @@ namespace VellaZa.Pages
                 .Where(t => t.productID + "" == u.ProdId).GroupBy(t => t.taxName).Select(g => g.First()).ToList();
         }
 
+        /// <summary>
+        /// What the bill charged for the entered quantity before tax, as billing prices a line:
+        /// rate x qty less the discount, e.g. 1000 less 10 % gives 900 (1062 with 18 % tax).
+        /// </summary>
+        static decimal lineAmount(User u)
+        {
+            decimal amt = lineQty(u) * Convert.ToDecimal(u.Rate);
+            return amt - amt * Convert.ToDecimal(u.Disccount) / 100;
+        }
+
         decimal billAmount(List<User> lines)
         {
             decimal total = 0;
             foreach (User u in lines)
             {
-                decimal amt = lineQty(u) * Convert.ToDecimal(u.Rate);
+                decimal amt = lineAmount(u);
                 total += amt + lineTaxes(u).Sum(t => amt * t.taxPer / 100);
             }
             return total;
@@ -108,8 +120,8 @@ namespace VellaZa.Pages
 
         /// <summary>
         /// Builds the generateOrder fields from the lines with a quantity: the party of the original
-        /// bill, line amounts at the billed rate, their taxes at the billed percentages, paid in
-        /// cash in full.
+        /// bill, line amounts at the billed rate with the billed discount, their taxes at the billed
+        /// percentages on what is left, paid in cash in full.
         /// </summary>
         private void Button_Click_Save(object sender, RoutedEventArgs e)
         {
@@ -122,11 +134,12 @@ namespace VellaZa.Pages
             billingNTBPL bill = objresult.objBill.objBill;
             var prodt = new prodtJsn { json = new List<billingProductJsonGstCls>() };
             var prodtTax = new prodtTaxJsn { json = new List<billingProductTaxsJsonGstCls>() };
-            decimal grossAmt = 0, taxAmt = 0;
+            decimal grossAmt = 0, taxable = 0, taxAmt = 0;
             foreach (User u in lines)
             {
                 decimal qty = lineQty(u);
-                decimal amt = qty * Convert.ToDecimal(u.Rate);
+                decimal gross = qty * Convert.ToDecimal(u.Rate);
+                decimal amt = lineAmount(u);
                 decimal lineTax = 0, linePer = 0;
                 foreach (billingProductTaxsNTB t in lineTaxes(u))
                 {
@@ -137,18 +150,19 @@ namespace VellaZa.Pages
                     {
                         productName = u.ItemName, productID = u.ProdId, hsnSac = u.HSNSac, taxName = t.taxName,
                         taxPer = t.taxPer.ToString("0.00"), taxAmt = tAmt.ToString("0.00"), qty = qty.ToString("G29"),
-                        netRate = u.Rate, disPer = "0"
+                        netRate = u.Rate, disPer = u.Disccount
                     });
                 }
                 prodt.json.Add(new billingProductJsonGstCls
                 {
                     productName = u.ItemName, productID = u.ProdId, hsnSac = u.HSNSac, narration = u.Narration,
-                    rat = u.Rate, qty = qty.ToString("G29"), disAmt = "0", PromoAmt = "0", amt = amt.ToString("G29"),
-                    stkRefSr = u.stkRefSr, stkRefRefSr = u.stkRefRefSr, PromoPer = "0", disPer = "0",
+                    rat = u.Rate, qty = qty.ToString("G29"), disAmt = (gross - amt).ToString("G29"), PromoAmt = "0", amt = gross.ToString("G29"),
+                    stkRefSr = u.stkRefSr, stkRefRefSr = u.stkRefRefSr, PromoPer = "0", disPer = u.Disccount,
                     ttTxPer = linePer.ToString("0.00"), ttTxAmt = lineTax.ToString("0.00"), unit = u.Unittype,
                     ProductCode = u.ProductCode
                 });
-                grossAmt += amt;
+                grossAmt += gross;
+                taxable += amt;
                 taxAmt += lineTax;
             }
             var allTax = new allTaxJsn { json = new List<billingTaxesJsonCls>() };
@@ -160,7 +174,7 @@ namespace VellaZa.Pages
                     taxAmt = g.Sum(t => Convert.ToDecimal(t.taxAmt)).ToString("0.00"), taxType = "1"
                 });
             }
-            string netAmt = (grossAmt + taxAmt).ToString("0.00");
+            string netAmt = (taxable + taxAmt).ToString("0.00");
             string Userid = Properties.Settings.Default.Userid;
             var data = new NameValueCollection();
             data["billPayModJsn"] = "";
@@ -179,7 +193,7 @@ namespace VellaZa.Pages
             data["grossAmt"] = grossAmt.ToString("0.00");
             data["ttBilAmt"] = netAmt;
             data["payAmt"] = netAmt;
-            data["taxPercent"] = (grossAmt == 0 ? 0 : taxAmt * 100 / grossAmt).ToString("0.00");
+            data["taxPercent"] = (taxable == 0 ? 0 : taxAmt * 100 / taxable).ToString("0.00");
             data["taxAmt"] = taxAmt.ToString("0.00");
             data["othChargesAmt"] = "0";
             data["paidAmt"] = netAmt;
