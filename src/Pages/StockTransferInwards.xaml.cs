@@ -514,9 +514,9 @@ namespace VellaZa.Pages
 
                 if (selectionCount < mData.Count())
                 {
-                 // Only stock transfer inwards ("271") passes the invoice number to the details
-                 // window; other types pass an empty one.
-                 if (Billtype == "271")
+                 // Stock transfer inwards ("271") and purchases ("12") pass the invoice number,
+                 // which opens the details window in purchase mode; other types pass an empty one.
+                 if (Billtype == "271" || Billtype == "12")
                     {
                         InvoiceDetails invoiceDetails = new InvoiceDetails(mData[selectionCount].OrderId, mData[selectionCount].InvoiceNo);
                         invoiceDetails.Show();
