@@ -38,8 +38,10 @@ IEnumerable<Bill> Range(HttpRequest r)
 }
 bool Sale(Bill b) => saleTypes.Contains(b.billType);
 bool Ret(Bill b) => returnTypes.Contains(b.billType);
+// A purchase (12) brings its lines in, as a return does; it counts in no sale or return report.
+bool In(Bill b) => Ret(b) || b.billType == 12;
 decimal Moved(Func<Bill, bool> which, Func<Line, bool> line) =>
-    bills.Where(which).Sum(b => (Sale(b) ? 1 : Ret(b) ? -1 : 0) * b.lines.Where(line).Sum(l => l.qty));
+    bills.Where(which).Sum(b => (Sale(b) ? 1 : In(b) ? -1 : 0) * b.lines.Where(line).Sum(l => l.qty));
 decimal Stock(Prod p, DateTime? upTo = null) => p.openingStock - Moved(b => upTo == null || b.billDate < upTo, l => l.productID == p.ProdID);
 decimal TagLeft(Tag t) => t.qty - Moved(_ => true, l => l.stkRefSr == t.tagNumber);
 DateTime? Since(HttpRequest r) => Day(Q(r, "LastSyncDate"));
@@ -396,7 +398,7 @@ api.MapGet("viaGetMyStock", (HttpRequest r) =>
     decimal Qty(Prod p, Func<Bill, bool> k) => bills.Where(b => k(b) && b.billDate >= f && b.billDate < t).Sum(b => b.lines.Where(l => l.productID == p.ProdID).Sum(l => l.qty));
     var rows = db.products.Where(p => p.ItemType == 0 && (Has(p.ProductName, Q(r, "searchTxt")) || Has(p.ProductCode, Q(r, "searchTxt"))) && Has(p.category, Q(r, "Catgory"))).Select(p =>
     {
-        decimal open = Stock(p, f), inQ = Qty(p, Ret), outQ = Qty(p, Sale), bal = open + inQ - outQ;
+        decimal open = Stock(p, f), inQ = Qty(p, In), outQ = Qty(p, Sale), bal = open + inQ - outQ;
         return new { p.ProductName, CategoryName = p.category, openSALEQTY = open, openSALEAMT = open * p.NetAmt, PURQTY = inQ, PURAMT = inQ * p.NetAmt, SALEQTY = outQ, SALEAMT = outQ * p.NetAmt, balQty = bal, balAmt = bal * p.NetAmt };
     }).ToList();
     int index = Math.Max(1, (int)Dec(Q(r, "index"))), size = Math.Max(1, (int)Dec(Q(r, "pgSize")));
