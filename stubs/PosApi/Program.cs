@@ -320,9 +320,9 @@ api.MapPost("generateOrder", async (HttpRequest r) =>
         ProductCode = V(n, "ProductCode"), rat = Dec(V(n, "rat")), qty = Dec(V(n, "qty")), amt = Dec(V(n, "amt")), disAmt = Dec(V(n, "disAmt")), disPer = Dec(V(n, "disPer")), ttTxAmt = Dec(V(n, "ttTxAmt")), ttTxPer = Dec(V(n, "ttTxPer")), PromoPer = Dec(V(n, "PromoPer"))
     }).ToList();
     b.pays = Arr("billPayModJsn").Select(n => new Pay { pType = (short)Dec(V(n, "pType")), amount = Dec(V(n, "amount")), name = V(n, "name"), reference = V(n, "reference") }).ToList();
-    // A bill for a buyer the server does not know yet adds that buyer, as the next sync will bring it.
+    // A bill for a buyer the server does not know yet adds that buyer, as the next sync will bring it; a walk-in bill (mobile "Cash", as SubmitOrder sends it) adds none.
     var mobile = F("customerMobile");
-    if (b.shp == 0 && mobile != "")
+    if (b.shp == 0 && mobile != "" && mobile != "Cash")
     {
         var c = db.customers.FirstOrDefault(c => c.Mobile == mobile);
         if (c == null) db.customers.Add(c = new Cust { CUSTOMERTBSr = db.customers.Max(x => x.CUSTOMERTBSr) + 1, name = F("customerName"), Mobile = mobile, EmailID = F("customerEmail"), altEmailID = "", modified = b.received });
