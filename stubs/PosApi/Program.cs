@@ -191,10 +191,12 @@ object InvoiceView(Bill b)
     JsonArray Arr(string k) { try { return JsonNode.Parse(b.S(k))?["json"]?.AsArray() ?? new(); } catch { return new(); } }
     string V(JsonNode n, string k) => n?[k]?.ToString() ?? "";
     var ship = db.addresses.FirstOrDefault(a => a.sr == b.shp);
+    // The outlet's state code (the first two characters of its GSTIN), which the invoice views print as "State Code -" on the seller's line.
+    var stateCode = o.fieldValueTxt.Length > 2 ? o.fieldValueTxt[..2] : "";
     var bill = new
     {
         b.sr, invoiceNumber = b.S("InVoiceNo"), PosReceiptId = b.S("InVoiceNo"), b.billDate, cDt = b.received, dueDate = b.billDate, paymentDate = b.billDate, b.billType, b.pType,
-        customerName = b.S("customerName"), mobile = b.S("customerMobile"), email = b.S("customerEmail"), countryCode = b.S("countryCode"), keyCmpName = b.S("keyCmpName"), gstNo = b.S("gstNo"),
+        customerName = b.S("customerName"), mobile = b.S("customerMobile"), email = b.S("customerEmail"), countryCode = b.S("countryCode"), keyCmpName = b.S("keyCmpName"), gstNo = stateCode,
         keyCmpShipmentSr = b.shp, BuyerCompanyShipmentTBSr = o.sr, keyCmpCategory = ship?.category ?? "POS Individual",
         cmpName = o.outletName, cmpAddress = o.shippingAddress, cmpLocation = o.location, cmpCity = o.cityName, cmpState = o.stateName, cmpPinCode = o.pincode,
         cmpContactNo = o.helpLineNo, cmpEmail = o.billingEmailID, MycmpLogo = o.OutletLogo, termsNConditions = o.termsNConditions,
@@ -203,13 +205,13 @@ object InvoiceView(Bill b)
         balnceAmt = b.N("ttBilAmt") - b.N("paidAmt") - b.N("tdsAmt"), reverseAmt = 0m, billRemarks = b.S("billRemarks"), payRemarks = b.S("PaymentRemarks"),
         issuedByName = EmpName(b.S("cBy")), assignTo = int.TryParse(b.S("sBy"), out var s) ? s : 0, assignToName = EmpName(b.S("sBy")),
         assignToMobile = db.employees.FirstOrDefault(e => e.UserID.ToString() == b.S("sBy"))?.Mobile ?? "", assignToLoginID = db.employees.FirstOrDefault(e => e.UserID.ToString() == b.S("sBy"))?.LoginID ?? "",
-        WordAmt = InWords(b.N("ttBilAmt")), CURRENCYNAME = "INDIAN RUPEE", CURRENCYSYMBOL = "₹", EwayBillNo = "", buyerOrderNo = "", hideInvcProdHsnTaxLst = false, stateCode = o.fieldValueTxt.Length > 2 ? o.fieldValueTxt[..2] : ""
+        WordAmt = InWords(b.N("ttBilAmt")), CURRENCYNAME = "INDIAN RUPEE", CURRENCYSYMBOL = "₹", EwayBillNo = "", buyerOrderNo = "", hideInvcProdHsnTaxLst = false, stateCode
     };
     var adr = new List<object> { new { billAdrsType = 1, name = b.S("keyCmpName") != "" ? b.S("keyCmpName") : b.S("customerName"), address1 = b.S("keyCmpAdress"), location = b.S("keyCmpLocation"), city = b.S("keyCmpCity"), state = b.S("keyCmpState"), pinCode = b.S("keyCmpPincode"), gstNo = b.S("gstNo") } };
     if (b.S("DelAddress") != "") adr.Add(new { billAdrsType = 2, name = b.S("customerName"), address1 = b.S("DelAddress"), location = "", city = b.S("DelCity"), state = b.S("DelState"), pinCode = b.S("DelPincode"), gstNo = "" });
     return new
     {
-        invoiceName = "", showContactInfoType = 1, TTPrdDisAmt = prds.Sum(p => p.disAmt), TTPrdDisAmtMRP = prds.Sum(p => p.MRPdisAmt),
+        invoiceName = "", o.showContactInfoType, TTPrdDisAmt = prds.Sum(p => p.disAmt), TTPrdDisAmtMRP = prds.Sum(p => p.MRPdisAmt),
         objBill = new
         {
             objBill = bill, objPrds = prds,
@@ -219,7 +221,8 @@ object InvoiceView(Bill b)
             objrcpt = b.N("paidAmt") == 0 ? new List<object>() : new List<object> { new { RcpNo = b.sr, billType = (short)2, b.pType, PaidAmt = b.N("paidAmt"), TDSAmt = b.N("tdsAmt"), cdt = b.billDate } },
             objrcptPayMod = Pays(b).Select(p => new { p.pType, Amount = p.amount, PaymentMode = b.pays.FirstOrDefault(x => x.pType == p.pType)?.name ?? "", ReferenceNo = b.pays.FirstOrDefault(x => x.pType == p.pType)?.reference ?? "" }),
             objTxNumbers = o.objTax.Select(t => new { taxname = t.fieldName, taxNumber = t.fieldValueTxt }),
-            objBranchTaxNum = o.objTax.Select(t => new { fieldName = t.fieldName, fieldValue = t.fieldValueTxt, taxNumFor = 1 }),
+            // The buyer's tax numbers, which InvoiceDetails lists under the buyer: the bill's GSTIN.
+            objBranchTaxNum = b.S("gstNo") == "" ? new List<object>() : new List<object> { new { fieldName = "GST No", fieldValue = b.S("gstNo"), taxNumFor = 1 } },
             objDispatch = new { dispatchByType = 0, ewayNo = "" },
             objRvrseBillLst = bills.Where(x => Ret(x) && x.S("DraftInvoiceSr") == b.sr.ToString()).Select(BillHead)
         }
@@ -498,7 +501,7 @@ class AppVer { public decimal versionCode, updateType; public string AppUrl; }
 class Outlet
 {
     public int sr; public string outletName, shippingAddress, location, cityName, stateName, pincode, fieldValueTxt, helpLineNo, billingEmailID, termsNConditions, OutletLogo;
-    public bool isEditRate; public decimal openingCash; public Ftp ftp; public List<Deduc> objDeduc; public List<OutletTax> objTax;
+    public bool isEditRate; public int showContactInfoType; public decimal openingCash; public Ftp ftp; public List<Deduc> objDeduc; public List<OutletTax> objTax;
 }
 class Ftp { public bool isFtpOn; public string FtpUrl, UserName, Password; }
 class Deduc { public string taxName; public decimal taxValue; public int valueType; }
