@@ -175,7 +175,8 @@ namespace VellaZa.Pages
             data["keyCmpState"] = "";
             data["keyCmpCountry"] = "India";
             data["keyCmpPincode"] = "";
-            data["gstNo"] = bill.gstNo;
+            // objBill.gstNo is the seller's state code; the party's GSTIN is on the billing address.
+            data["gstNo"] = objresult.objBill.objShpAdr?.FirstOrDefault(a => a.billAdrsType == 1)?.gstNo ?? "";
             data["grossAmt"] = grossAmt.ToString("0.00");
             data["ttBilAmt"] = netAmt;
             data["payAmt"] = netAmt;
