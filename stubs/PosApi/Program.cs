@@ -39,7 +39,8 @@ IEnumerable<Bill> Range(HttpRequest r)
 bool Sale(Bill b) => saleTypes.Contains(b.billType);
 bool Ret(Bill b) => returnTypes.Contains(b.billType);
 // A purchase (12) brings its lines in, as a return does; it counts in no sale or return report.
-bool In(Bill b) => Ret(b) || b.billType == 12;
+bool Pur(Bill b) => b.billType == 12;
+bool In(Bill b) => Ret(b) || Pur(b);
 decimal Moved(Func<Bill, bool> which, Func<Line, bool> line) =>
     bills.Where(which).Sum(b => (Sale(b) ? 1 : In(b) ? -1 : 0) * b.lines.Where(line).Sum(l => l.qty));
 decimal Stock(Prod p, DateTime? upTo = null) => p.openingStock - Moved(b => upTo == null || b.billDate < upTo, l => l.productID == p.ProdID);
@@ -122,7 +123,8 @@ object BillHead(Bill b) => new
     b.sr, b.billDate, b.billType, invoiceNumber = b.S("InVoiceNo"), cmpName = db.outlet.outletName, storeName = db.outlet.outletName,
     customerName = b.S("customerName"), keyCmpName = b.S("keyCmpName"), mobile = b.S("customerMobile"), paidAmt = b.N("paidAmt"), tdsAmt = b.N("tdsAmt"),
     ttBilAmt = b.N("ttBilAmt"), balnceAmt = b.N("ttBilAmt") - b.N("paidAmt") - b.N("tdsAmt"), proQuant = b.lines.Sum(l => l.qty), ConfirmedQty = 0m, notConfirmedQty = 0m,
-    keyCmpShipmentSr = b.shp, BuyerCompanyShipmentTBSr = db.outlet.sr
+    // The party buys from the outlet, except on a purchase, where the party is the seller.
+    keyCmpShipmentSr = Pur(b) ? db.outlet.sr : b.shp, BuyerCompanyShipmentTBSr = Pur(b) ? b.shp : db.outlet.sr
 };
 IEnumerable<Bill> InvoiceFilter(HttpRequest r)
 {
@@ -132,8 +134,11 @@ IEnumerable<Bill> InvoiceFilter(HttpRequest r)
 IResult Outstanding(HttpRequest r, bool issuedByUs)
 {
     var q = Q(r, "buyerTxt");
-    var rows = Range(r).Where(b => (issuedByUs ? Sale(b) : b.shp == db.outlet.sr) && b.N("ttBilAmt") - b.N("paidAmt") - b.N("tdsAmt") > 0 && Has(Buyer(b), q))
-        .OrderBy(b => b.shp).ThenBy(b => b.billDate).Select(BillHead).ToList();
+    // What is owed to the outlet (its unpaid sales), or what it owes (its unpaid purchases), by party and date, or as SortBy asks.
+    var bs = Range(r).Where(b => (issuedByUs ? Sale(b) : Pur(b)) && b.N("ttBilAmt") - b.N("paidAmt") - b.N("tdsAmt") > 0 && Has(Buyer(b), q))
+        .OrderBy(b => b.shp).ThenBy(b => b.billDate).ToList();
+    if (Q(r, "SortBy") != "") bs = Sort(Q(r, "SortBy"), bs, b => b.N("ttBilAmt"), b => b.lines.Sum(l => l.qty));
+    var rows = bs.Select(BillHead).ToList();
     return Report(r, rows, new { objBillLst = rows });
 }
 
