@@ -255,7 +255,9 @@ api.MapGet("SubmitOTP", (HttpRequest r) =>
     otps.Remove(id);
     return T("Success!");
 });
-api.MapGet("GetAppversion", () => J(db.app));
+// The update: AppUrl on the host the request came to, and a file at that path for Login's update popup to download.
+api.MapGet("GetAppversion", (HttpRequest r) => J(new { db.app.versionCode, db.app.updateType, AppUrl = $"{r.Scheme}://{r.Host}{db.app.AppUrl}" }));
+app.MapGet(db.app.AppUrl, () => Results.File(Encoding.UTF8.GetBytes("Stand-in update file of stubs/PosApi: it installs nothing.\n"), "application/octet-stream", Path.GetFileName(db.app.AppUrl)));
 
 // Master data and sync.
 api.MapGet("viaGetOutletDetails", (HttpRequest r) =>
