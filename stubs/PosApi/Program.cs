@@ -1,10 +1,15 @@
 // STAND-IN for the vendor's web API (WindowPOSApi), for development and tests only; it is not the vendor's server.
 // Serves every endpoint VellaZa calls, computed from data.json beside it and the bills posted to generateOrder (kept in memory).
 // CheckLoginPOSN always answers LoginIntStatus 2 (no licence). Start: dotnet run --project stubs/PosApi -- --urls http://127.0.0.1:5080
+// Beside the web API an FTP server takes the day-end uploads, on the port of data.json's FtpUrl, into the folder dayend/ beside this stand-in.
 using System.Globalization;
+using System.Security.Claims;
 using System.Text;
 using System.Text.Json;
 using System.Text.Json.Nodes;
+using FubarDev.FtpServer;
+using FubarDev.FtpServer.AccountManagement;
+using FubarDev.FtpServer.FileSystem.DotNet;
 
 var CI = CultureInfo.InvariantCulture;
 var jo = new JsonSerializerOptions { PropertyNamingPolicy = null, IncludeFields = true };
@@ -15,7 +20,14 @@ var dayEnded = new HashSet<string>();
 var gate = new SemaphoreSlim(1);
 int[] saleTypes = { 0, 3, 6, 8 }, returnTypes = { 18, 29 };
 
-var app = WebApplication.Create(args);
+var ftpUri = new Uri(db.outlet.ftp.FtpUrl);
+var dayendDir = Directory.CreateDirectory(Path.Combine(AppContext.BaseDirectory, "dayend")).FullName;
+var builder = WebApplication.CreateBuilder(args);
+builder.Services.AddFtpServer(f => f.UseDotNetFileSystem());
+builder.Services.Configure<FtpServerOptions>(o => { o.ServerAddress = ftpUri.Host; o.Port = ftpUri.Port; });
+builder.Services.Configure<DotNetFileSystemOptions>(o => o.RootPath = dayendDir);
+builder.Services.AddSingleton<IMembershipProvider>(new FtpLogin(db.outlet.ftp));
+var app = builder.Build();
 app.Use(async (ctx, next) => { await gate.WaitAsync(); try { await next(); } finally { gate.Release(); } });
 var api = app.MapGroup("/WindowPOSApi");
 
@@ -501,6 +513,7 @@ api.MapGet("viaGetCategoryWiseSale", (HttpRequest r) =>
 api.MapGet("viaGetOutstandingReport", (HttpRequest r) => Auth(r) == null ? Denied() : Outstanding(r, true));
 api.MapGet("viaGetOutstandingPaymentReport", (HttpRequest r) => Auth(r) == null ? Denied() : Outstanding(r, false));
 
+await app.Services.GetRequiredService<IFtpServerHost>().StartAsync(CancellationToken.None);
 app.Run();
 
 class Data { public AppVer app; public Outlet outlet; public List<User> users; public List<Emp> employees; public List<Prod> products; public List<Addr> addresses; public List<Cust> customers; public List<Ref> refs; public List<Cash> cash; }
@@ -511,6 +524,15 @@ class Outlet
     public bool isEditRate; public int showContactInfoType; public decimal openingCash; public Ftp ftp; public List<Deduc> objDeduc; public List<OutletTax> objTax;
 }
 class Ftp { public bool isFtpOn; public string FtpUrl, UserName, Password; }
+// The FTP login: the user and password of data.json's ftp.
+class FtpLogin : IMembershipProvider
+{
+    readonly Ftp ftp;
+    public FtpLogin(Ftp ftp) => this.ftp = ftp;
+    public Task<MemberValidationResult> ValidateUserAsync(string user, string password) => Task.FromResult(user == ftp.UserName && password == ftp.Password
+        ? new MemberValidationResult(MemberValidationStatus.AuthenticatedUser, new ClaimsPrincipal(new ClaimsIdentity(new[] { new Claim(ClaimTypes.Name, user) }, "data.json")))
+        : new MemberValidationResult(MemberValidationStatus.InvalidLogin));
+}
 class Deduc { public string taxName; public decimal taxValue; public int valueType; }
 class OutletTax { public string fieldName, fieldValueTxt; }
 class User { public string Userid, Tokenkey, LoginID, Password, Name, Mobile; }
