@@ -1,10 +1,15 @@
 // STAND-IN for the vendor's web API (WindowPOSApi), for development and tests only; it is not the vendor's server.
 // Serves every endpoint VellaZa calls, computed from data.json beside it and the bills posted to generateOrder (kept in memory).
 // CheckLoginPOSN always answers LoginIntStatus 2 (no licence). Start: dotnet run --project stubs/PosApi -- --urls http://127.0.0.1:5080
+// Beside the web API an FTP server takes the day-end uploads, on the port of data.json's FtpUrl, into the folder dayend/ beside this stand-in.
 using System.Globalization;
+using System.Security.Claims;
 using System.Text;
 using System.Text.Json;
 using System.Text.Json.Nodes;
+using FubarDev.FtpServer;
+using FubarDev.FtpServer.AccountManagement;
+using FubarDev.FtpServer.FileSystem.DotNet;
 
 var CI = CultureInfo.InvariantCulture;
 var jo = new JsonSerializerOptions { PropertyNamingPolicy = null, IncludeFields = true };
@@ -15,7 +20,14 @@ var dayEnded = new HashSet<string>();
 var gate = new SemaphoreSlim(1);
 int[] saleTypes = { 0, 3, 6, 8 }, returnTypes = { 18, 29 };
 
-var app = WebApplication.Create(args);
+var ftpUri = new Uri(db.outlet.ftp.FtpUrl);
+var dayendDir = Directory.CreateDirectory(Path.Combine(AppContext.BaseDirectory, "dayend")).FullName;
+var builder = WebApplication.CreateBuilder(args);
+builder.Services.AddFtpServer(f => f.UseDotNetFileSystem());
+builder.Services.Configure<FtpServerOptions>(o => { o.ServerAddress = ftpUri.Host; o.Port = ftpUri.Port; });
+builder.Services.Configure<DotNetFileSystemOptions>(o => o.RootPath = dayendDir);
+builder.Services.AddSingleton<IMembershipProvider>(new FtpLogin(db.outlet.ftp));
+var app = builder.Build();
 app.Use(async (ctx, next) => { await gate.WaitAsync(); try { await next(); } finally { gate.Release(); } });
 var api = app.MapGroup("/WindowPOSApi");
 
@@ -38,8 +50,11 @@ IEnumerable<Bill> Range(HttpRequest r)
 }
 bool Sale(Bill b) => saleTypes.Contains(b.billType);
 bool Ret(Bill b) => returnTypes.Contains(b.billType);
+// A purchase (12) brings its lines in, as a return does; it counts in no sale or return report.
+bool Pur(Bill b) => b.billType == 12;
+bool In(Bill b) => Ret(b) || Pur(b);
 decimal Moved(Func<Bill, bool> which, Func<Line, bool> line) =>
-    bills.Where(which).Sum(b => (Sale(b) ? 1 : Ret(b) ? -1 : 0) * b.lines.Where(line).Sum(l => l.qty));
+    bills.Where(which).Sum(b => (Sale(b) ? 1 : In(b) ? -1 : 0) * b.lines.Where(line).Sum(l => l.qty));
 decimal Stock(Prod p, DateTime? upTo = null) => p.openingStock - Moved(b => upTo == null || b.billDate < upTo, l => l.productID == p.ProdID);
 decimal TagLeft(Tag t) => t.qty - Moved(_ => true, l => l.stkRefSr == t.tagNumber);
 DateTime? Since(HttpRequest r) => Day(Q(r, "LastSyncDate"));
@@ -120,7 +135,8 @@ object BillHead(Bill b) => new
     b.sr, b.billDate, b.billType, invoiceNumber = b.S("InVoiceNo"), cmpName = db.outlet.outletName, storeName = db.outlet.outletName,
     customerName = b.S("customerName"), keyCmpName = b.S("keyCmpName"), mobile = b.S("customerMobile"), paidAmt = b.N("paidAmt"), tdsAmt = b.N("tdsAmt"),
     ttBilAmt = b.N("ttBilAmt"), balnceAmt = b.N("ttBilAmt") - b.N("paidAmt") - b.N("tdsAmt"), proQuant = b.lines.Sum(l => l.qty), ConfirmedQty = 0m, notConfirmedQty = 0m,
-    keyCmpShipmentSr = b.shp, BuyerCompanyShipmentTBSr = db.outlet.sr
+    // The party buys from the outlet, except on a purchase, where the party is the seller.
+    keyCmpShipmentSr = Pur(b) ? db.outlet.sr : b.shp, BuyerCompanyShipmentTBSr = Pur(b) ? b.shp : db.outlet.sr
 };
 IEnumerable<Bill> InvoiceFilter(HttpRequest r)
 {
@@ -130,8 +146,11 @@ IEnumerable<Bill> InvoiceFilter(HttpRequest r)
 IResult Outstanding(HttpRequest r, bool issuedByUs)
 {
     var q = Q(r, "buyerTxt");
-    var rows = Range(r).Where(b => (issuedByUs ? Sale(b) : b.shp == db.outlet.sr) && b.N("ttBilAmt") - b.N("paidAmt") - b.N("tdsAmt") > 0 && Has(Buyer(b), q))
-        .OrderBy(b => b.shp).ThenBy(b => b.billDate).Select(BillHead).ToList();
+    // What is owed to the outlet (its unpaid sales), or what it owes (its unpaid purchases), by party and date, or as SortBy asks.
+    var bs = Range(r).Where(b => (issuedByUs ? Sale(b) : Pur(b)) && b.N("ttBilAmt") - b.N("paidAmt") - b.N("tdsAmt") > 0 && Has(Buyer(b), q))
+        .OrderBy(b => b.shp).ThenBy(b => b.billDate).ToList();
+    if (Q(r, "SortBy") != "") bs = Sort(Q(r, "SortBy"), bs, b => b.N("ttBilAmt"), b => b.lines.Sum(l => l.qty));
+    var rows = bs.Select(BillHead).ToList();
     return Report(r, rows, new { objBillLst = rows });
 }
 
@@ -189,10 +208,12 @@ object InvoiceView(Bill b)
     JsonArray Arr(string k) { try { return JsonNode.Parse(b.S(k))?["json"]?.AsArray() ?? new(); } catch { return new(); } }
     string V(JsonNode n, string k) => n?[k]?.ToString() ?? "";
     var ship = db.addresses.FirstOrDefault(a => a.sr == b.shp);
+    // The outlet's state code (the first two characters of its GSTIN), which the invoice views print as "State Code -" on the seller's line.
+    var stateCode = o.fieldValueTxt.Length > 2 ? o.fieldValueTxt[..2] : "";
     var bill = new
     {
         b.sr, invoiceNumber = b.S("InVoiceNo"), PosReceiptId = b.S("InVoiceNo"), b.billDate, cDt = b.received, dueDate = b.billDate, paymentDate = b.billDate, b.billType, b.pType,
-        customerName = b.S("customerName"), mobile = b.S("customerMobile"), email = b.S("customerEmail"), countryCode = b.S("countryCode"), keyCmpName = b.S("keyCmpName"), gstNo = b.S("gstNo"),
+        customerName = b.S("customerName"), mobile = b.S("customerMobile"), email = b.S("customerEmail"), countryCode = b.S("countryCode"), keyCmpName = b.S("keyCmpName"), gstNo = stateCode,
         keyCmpShipmentSr = b.shp, BuyerCompanyShipmentTBSr = o.sr, keyCmpCategory = ship?.category ?? "POS Individual",
         cmpName = o.outletName, cmpAddress = o.shippingAddress, cmpLocation = o.location, cmpCity = o.cityName, cmpState = o.stateName, cmpPinCode = o.pincode,
         cmpContactNo = o.helpLineNo, cmpEmail = o.billingEmailID, MycmpLogo = o.OutletLogo, termsNConditions = o.termsNConditions,
@@ -201,13 +222,13 @@ object InvoiceView(Bill b)
         balnceAmt = b.N("ttBilAmt") - b.N("paidAmt") - b.N("tdsAmt"), reverseAmt = 0m, billRemarks = b.S("billRemarks"), payRemarks = b.S("PaymentRemarks"),
         issuedByName = EmpName(b.S("cBy")), assignTo = int.TryParse(b.S("sBy"), out var s) ? s : 0, assignToName = EmpName(b.S("sBy")),
         assignToMobile = db.employees.FirstOrDefault(e => e.UserID.ToString() == b.S("sBy"))?.Mobile ?? "", assignToLoginID = db.employees.FirstOrDefault(e => e.UserID.ToString() == b.S("sBy"))?.LoginID ?? "",
-        WordAmt = InWords(b.N("ttBilAmt")), CURRENCYNAME = "INDIAN RUPEE", CURRENCYSYMBOL = "₹", EwayBillNo = "", buyerOrderNo = "", hideInvcProdHsnTaxLst = false, stateCode = o.fieldValueTxt.Length > 2 ? o.fieldValueTxt[..2] : ""
+        WordAmt = InWords(b.N("ttBilAmt")), CURRENCYNAME = "INDIAN RUPEE", CURRENCYSYMBOL = "₹", EwayBillNo = "", buyerOrderNo = "", hideInvcProdHsnTaxLst = false, stateCode
     };
     var adr = new List<object> { new { billAdrsType = 1, name = b.S("keyCmpName") != "" ? b.S("keyCmpName") : b.S("customerName"), address1 = b.S("keyCmpAdress"), location = b.S("keyCmpLocation"), city = b.S("keyCmpCity"), state = b.S("keyCmpState"), pinCode = b.S("keyCmpPincode"), gstNo = b.S("gstNo") } };
     if (b.S("DelAddress") != "") adr.Add(new { billAdrsType = 2, name = b.S("customerName"), address1 = b.S("DelAddress"), location = "", city = b.S("DelCity"), state = b.S("DelState"), pinCode = b.S("DelPincode"), gstNo = "" });
     return new
     {
-        invoiceName = "", showContactInfoType = 1, TTPrdDisAmt = prds.Sum(p => p.disAmt), TTPrdDisAmtMRP = prds.Sum(p => p.MRPdisAmt),
+        invoiceName = "", o.showContactInfoType, TTPrdDisAmt = prds.Sum(p => p.disAmt), TTPrdDisAmtMRP = prds.Sum(p => p.MRPdisAmt),
         objBill = new
         {
             objBill = bill, objPrds = prds,
@@ -217,7 +238,8 @@ object InvoiceView(Bill b)
             objrcpt = b.N("paidAmt") == 0 ? new List<object>() : new List<object> { new { RcpNo = b.sr, billType = (short)2, b.pType, PaidAmt = b.N("paidAmt"), TDSAmt = b.N("tdsAmt"), cdt = b.billDate } },
             objrcptPayMod = Pays(b).Select(p => new { p.pType, Amount = p.amount, PaymentMode = b.pays.FirstOrDefault(x => x.pType == p.pType)?.name ?? "", ReferenceNo = b.pays.FirstOrDefault(x => x.pType == p.pType)?.reference ?? "" }),
             objTxNumbers = o.objTax.Select(t => new { taxname = t.fieldName, taxNumber = t.fieldValueTxt }),
-            objBranchTaxNum = o.objTax.Select(t => new { fieldName = t.fieldName, fieldValue = t.fieldValueTxt, taxNumFor = 1 }),
+            // The buyer's tax numbers, which InvoiceDetails lists under the buyer: the bill's GSTIN.
+            objBranchTaxNum = b.S("gstNo") == "" ? new List<object>() : new List<object> { new { fieldName = "GST No", fieldValue = b.S("gstNo"), taxNumFor = 1 } },
             objDispatch = new { dispatchByType = 0, ewayNo = "" },
             objRvrseBillLst = bills.Where(x => Ret(x) && x.S("DraftInvoiceSr") == b.sr.ToString()).Select(BillHead)
         }
@@ -245,7 +267,9 @@ api.MapGet("SubmitOTP", (HttpRequest r) =>
     otps.Remove(id);
     return T("Success!");
 });
-api.MapGet("GetAppversion", () => J(db.app));
+// The update: AppUrl on the host the request came to, and a file at that path for Login's update popup to download.
+api.MapGet("GetAppversion", (HttpRequest r) => J(new { db.app.versionCode, db.app.updateType, AppUrl = $"{r.Scheme}://{r.Host}{db.app.AppUrl}" }));
+app.MapGet(db.app.AppUrl, () => Results.File(Encoding.UTF8.GetBytes("Stand-in update file of stubs/PosApi: it installs nothing.\n"), "application/octet-stream", Path.GetFileName(db.app.AppUrl)));
 
 // Master data and sync.
 api.MapGet("viaGetOutletDetails", (HttpRequest r) =>
@@ -318,9 +342,9 @@ api.MapPost("generateOrder", async (HttpRequest r) =>
         ProductCode = V(n, "ProductCode"), rat = Dec(V(n, "rat")), qty = Dec(V(n, "qty")), amt = Dec(V(n, "amt")), disAmt = Dec(V(n, "disAmt")), disPer = Dec(V(n, "disPer")), ttTxAmt = Dec(V(n, "ttTxAmt")), ttTxPer = Dec(V(n, "ttTxPer")), PromoPer = Dec(V(n, "PromoPer"))
     }).ToList();
     b.pays = Arr("billPayModJsn").Select(n => new Pay { pType = (short)Dec(V(n, "pType")), amount = Dec(V(n, "amount")), name = V(n, "name"), reference = V(n, "reference") }).ToList();
-    // A bill for a buyer the server does not know yet adds that buyer, as the next sync will bring it.
+    // A bill for a buyer the server does not know yet adds that buyer, as the next sync will bring it; a walk-in bill (mobile "Cash", as SubmitOrder sends it) adds none.
     var mobile = F("customerMobile");
-    if (b.shp == 0 && mobile != "")
+    if (b.shp == 0 && mobile != "" && mobile != "Cash")
     {
         var c = db.customers.FirstOrDefault(c => c.Mobile == mobile);
         if (c == null) db.customers.Add(c = new Cust { CUSTOMERTBSr = db.customers.Max(x => x.CUSTOMERTBSr) + 1, name = F("customerName"), Mobile = mobile, EmailID = F("customerEmail"), altEmailID = "", modified = b.received });
@@ -396,7 +420,7 @@ api.MapGet("viaGetMyStock", (HttpRequest r) =>
     decimal Qty(Prod p, Func<Bill, bool> k) => bills.Where(b => k(b) && b.billDate >= f && b.billDate < t).Sum(b => b.lines.Where(l => l.productID == p.ProdID).Sum(l => l.qty));
     var rows = db.products.Where(p => p.ItemType == 0 && (Has(p.ProductName, Q(r, "searchTxt")) || Has(p.ProductCode, Q(r, "searchTxt"))) && Has(p.category, Q(r, "Catgory"))).Select(p =>
     {
-        decimal open = Stock(p, f), inQ = Qty(p, Ret), outQ = Qty(p, Sale), bal = open + inQ - outQ;
+        decimal open = Stock(p, f), inQ = Qty(p, In), outQ = Qty(p, Sale), bal = open + inQ - outQ;
         return new { p.ProductName, CategoryName = p.category, openSALEQTY = open, openSALEAMT = open * p.NetAmt, PURQTY = inQ, PURAMT = inQ * p.NetAmt, SALEQTY = outQ, SALEAMT = outQ * p.NetAmt, balQty = bal, balAmt = bal * p.NetAmt };
     }).ToList();
     int index = Math.Max(1, (int)Dec(Q(r, "index"))), size = Math.Max(1, (int)Dec(Q(r, "pgSize")));
@@ -489,6 +513,7 @@ api.MapGet("viaGetCategoryWiseSale", (HttpRequest r) =>
 api.MapGet("viaGetOutstandingReport", (HttpRequest r) => Auth(r) == null ? Denied() : Outstanding(r, true));
 api.MapGet("viaGetOutstandingPaymentReport", (HttpRequest r) => Auth(r) == null ? Denied() : Outstanding(r, false));
 
+await app.Services.GetRequiredService<IFtpServerHost>().StartAsync(CancellationToken.None);
 app.Run();
 
 class Data { public AppVer app; public Outlet outlet; public List<User> users; public List<Emp> employees; public List<Prod> products; public List<Addr> addresses; public List<Cust> customers; public List<Ref> refs; public List<Cash> cash; }
@@ -496,9 +521,18 @@ class AppVer { public decimal versionCode, updateType; public string AppUrl; }
 class Outlet
 {
     public int sr; public string outletName, shippingAddress, location, cityName, stateName, pincode, fieldValueTxt, helpLineNo, billingEmailID, termsNConditions, OutletLogo;
-    public bool isEditRate; public decimal openingCash; public Ftp ftp; public List<Deduc> objDeduc; public List<OutletTax> objTax;
+    public bool isEditRate; public int showContactInfoType; public decimal openingCash; public Ftp ftp; public List<Deduc> objDeduc; public List<OutletTax> objTax;
 }
 class Ftp { public bool isFtpOn; public string FtpUrl, UserName, Password; }
+// The FTP login: the user and password of data.json's ftp.
+class FtpLogin : IMembershipProvider
+{
+    readonly Ftp ftp;
+    public FtpLogin(Ftp ftp) => this.ftp = ftp;
+    public Task<MemberValidationResult> ValidateUserAsync(string user, string password) => Task.FromResult(user == ftp.UserName && password == ftp.Password
+        ? new MemberValidationResult(MemberValidationStatus.AuthenticatedUser, new ClaimsPrincipal(new ClaimsIdentity(new[] { new Claim(ClaimTypes.Name, user) }, "data.json")))
+        : new MemberValidationResult(MemberValidationStatus.InvalidLogin));
+}
 class Deduc { public string taxName; public decimal taxValue; public int valueType; }
 class OutletTax { public string fieldName, fieldValueTxt; }
 class User { public string Userid, Tokenkey, LoginID, Password, Name, Mobile; }
