@@ -119,9 +119,9 @@ namespace VellaZa
 
         public static string ConvertMyDecimalword(decimal numberDec)
         {
-            // Values above two billion fall back to plain digits, keeping the int cast below in
-            // range.
-            if (numberDec > 2000000000)
+            // Values that round to a billion or more fall back to plain digits, keeping the int
+            // cast and the group names below in range.
+            if (Math.Round(numberDec) >= 1000000000)
             {
                 return numberDec.ToString();
             }
@@ -572,7 +572,9 @@ namespace VellaZa
                     return 27;
                 case "ICICI Pay":
                     return 28;
-                // Unknown or null text, and "Store Credit", default to 1 (Cash).
+                case "Store Credit":
+                    return 29;
+                // Unknown or null text default to 1 (Cash).
                 default:
                     return 1;
             }

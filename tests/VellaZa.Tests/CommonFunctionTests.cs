@@ -79,7 +79,7 @@ namespace VellaZa.Tests
                 Assert.Equal(code, CommonFunction.billPTypeStr(CommonFunction.billPType(code)));
             Assert.Equal("Unpaid", CommonFunction.billPType(0));
             Assert.Equal(6, CommonFunction.billPTypeStr("Credit Card"));
-            Assert.Equal(1, CommonFunction.billPTypeStr("Store Credit"));
+            Assert.Equal(29, CommonFunction.billPTypeStr("Store Credit"));
             Assert.Equal(1, CommonFunction.billPTypeStr(null));
         }
 
