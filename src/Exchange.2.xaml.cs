@@ -101,7 +101,7 @@ namespace VellaZa
                     // own, even when the same product is already on the bill.
                     if (obj.stkRefSr == "0" || string.IsNullOrEmpty(obj.stkRefSr))
                     {
-                        duplicate = mData.FindIndex(a => a.ProdId == obj.ProdID.ToString());
+                        duplicate = mData.FindIndex(a => a.ProdId == obj.ProdID.ToString() && (a.stkRefSr == "0" || string.IsNullOrEmpty(a.stkRefSr)));
                     }
 
                     if (duplicate >= 0 && mData.Count > duplicate)
@@ -690,8 +690,9 @@ namespace VellaZa
                     if (ttQty >= qty || objSelected.ProductSr == 0)
                     {
                         objSelected.NetAmt = rate.ToString();
-                        // The typed quantity is stored without the negative sign that changeQty
-                        // applies, so editing the rate on a return line prices it as a sale.
+                        // As in changeQty, a return line's quantity is negated so it reduces the bill.
+                        if (objSelected.ProductSr > 0)
+                            qty = -qty;
                         objSelected.Quantity = qty.ToString("G29");
                         decimal discount = 00;
                         decimal promoDis = 00;
