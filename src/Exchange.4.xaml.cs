@@ -52,6 +52,7 @@ namespace VellaZa
             string DelCity = "";
             string DelState = "";
             string DelPincode = "";
+            bool DelInvalid = false;
             try
             {
                 string strorderNo = "";
@@ -180,6 +181,7 @@ namespace VellaZa
                             IsHitTestVisible = false;
                             Opacity = 0.5;
                             popaddress.IsOpen = true;
+                            DelInvalid = true;
                             return;
                         }
                         data["DelAddress"] = txtDeladdress.Text;
@@ -192,6 +194,10 @@ namespace VellaZa
                         DelPincode = txtDelPincode.Text;
                     }
                 });
+                if (DelInvalid)
+                {
+                    return;
+                }
                 // The bill date uses the same clock as the invoice number but is read a little
                 // later, so the seconds can differ.
                 string BillDate = string.Format("{0:dd-MMM-yyyy HH:mm:ss}", DateTime.Now);
@@ -272,6 +278,7 @@ namespace VellaZa
             }
             catch (Exception ex)
             {
+                e.Result = ex.Message;
 
 
             }
@@ -318,7 +325,7 @@ namespace VellaZa
 
                 });
 
-                // If the worker threw, Result is null. ToString then throws here, the catch
+                // If the worker stopped without a result, Result is null. ToString then throws here, the catch
                 // swallows it, and the form stays open with the submit button shown again.
                 string strRetail = e.Result.ToString();
                 // A successful save returns "Success!" followed by the invoice number. Any other
