@@ -211,10 +211,9 @@ namespace VellaZa
                     {
                         span = DateTime.Now - objPrdTax.TodayDate;
                     }
-                    // TimeSpan.Hours is only the hours part, from 0 to 23, not TotalHours. A gap
-                    // of 1 day 0 hours 30 minutes gives 0 and passes the check, while 1 hour 5
-                    // minutes blocks it.
-                    int hours = span.Hours;
+                    // TotalHours counts whole days as well, so any gap of one hour or more,
+                    // including 1 day 0 hours 30 minutes, blocks it.
+                    int hours = (int)span.TotalHours;
                     if (hours > 0)
                     {
                         // Hiding these panels and buttons keeps the user from continuing while the
