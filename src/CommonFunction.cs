@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Linq;
 using System.Reflection;
 using System.Text.RegularExpressions;
@@ -708,6 +709,31 @@ namespace VellaZa
             // this will contain filename.txt
             string filename = System.IO.Path.GetFileName(uri.LocalPath);
             return filename;
+        }
+
+        /// <summary>
+        /// Starts the worker, or, while it is still busy, once its current run has completed.
+        /// beforeRun is called just before the start.
+        /// </summary>
+        public static void RunWhenIdle(BackgroundWorker worker, Action beforeRun)
+        {
+            if (!worker.IsBusy)
+            {
+                beforeRun();
+                worker.RunWorkerAsync();
+                return;
+            }
+            RunWorkerCompletedEventHandler handler = null;
+            handler = (s, e) =>
+            {
+                worker.RunWorkerCompleted -= handler;
+                if (!worker.IsBusy)
+                {
+                    beforeRun();
+                    worker.RunWorkerAsync();
+                }
+            };
+            worker.RunWorkerCompleted += handler;
         }
     }
 }

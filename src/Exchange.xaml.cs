@@ -802,8 +802,8 @@ namespace VellaZa
                     {
                         isclickentertag = true;
                         // Running workers are asked to cancel before a new search starts.
-                        // CancelAsync does not wait, so RunWorkerAsync can throw if the search
-                        // worker is still busy, and the empty catch then hides it.
+                        // CancelAsync does not wait, so a busy search worker starts the new
+                        // search once its current run has completed.
                         if (backgroundWorkerSearch.IsBusy)
                         {
                             backgroundWorkerSearch.CancelAsync();
@@ -814,8 +814,7 @@ namespace VellaZa
                             backgroundWorker1.CancelAsync();
                         }
 
-                        checkData = true;
-                        backgroundWorkerSearch.RunWorkerAsync();
+                        CommonFunction.RunWhenIdle(backgroundWorkerSearch, () => checkData = true);
                     }
                 }
                 catch (Exception ex)
