@@ -27,8 +27,8 @@ namespace VellaZa
         public Login()
         {
             InitializeComponent();
-            EventManager.RegisterClassHandler(typeof(PasswordBox), PasswordBox.KeyUpEvent, new KeyEventHandler(TextBox_KeyUp));
-            EventManager.RegisterClassHandler(typeof(TextBox), TextBox.KeyUpEvent, new KeyEventHandler(TextBoxLogin_KeyUp));
+            this.AddHandler(PasswordBox.KeyUpEvent, new KeyEventHandler(TextBox_KeyUp));
+            this.AddHandler(TextBox.KeyUpEvent, new KeyEventHandler(TextBoxLogin_KeyUp));
             BackgroundWorkerForm();
             BackgroundWorkerFormOTP();
             BackgroundWorkerFormSubmitOTP();
@@ -61,7 +61,7 @@ namespace VellaZa
 
         private void TextBoxLogin_KeyUp(object sender, KeyEventArgs e)
         {
-            if (e.Key == Key.Return)
+            if (e.Key == Key.Return && e.OriginalSource is TextBox)
             {
                 e.Handled = true;
                 if (txtotp.IsFocused)
@@ -72,7 +72,7 @@ namespace VellaZa
         }
         private void TextBox_KeyUp(object sender, KeyEventArgs e)
         {
-            if (e.Key == Key.Return)
+            if (e.Key == Key.Return && e.OriginalSource is PasswordBox)
             {
                 e.Handled = true;
                 LoginUser();
@@ -335,6 +335,11 @@ namespace VellaZa
             btnloginotp.Visibility = Visibility.Visible;
             txtresend.Visibility = Visibility.Visible;
 
+            if (e.Error != null)
+            {
+                MessageBox.Show(e.Error.Message);
+                return;
+            }
             string result = e.Result.ToString();
         }
 
@@ -365,6 +370,11 @@ namespace VellaZa
         {
             prgsubmitotp.Visibility = Visibility.Hidden;
             btnloginotp.Visibility = Visibility.Visible;
+            if (e.Error != null)
+            {
+                MessageBox.Show(e.Error.Message);
+                return;
+            }
             string result = e.Result.ToString();
             if (result == "Success!")
             {
@@ -518,6 +528,19 @@ namespace VellaZa
         void Completed(Object sender, System.ComponentModel.AsyncCompletedEventArgs e)
         {
             pgrdownloadstatus.Visibility = Visibility.Hidden; //Complete the progress.
+            if (e.Error != null || e.Cancelled)
+            {
+                btnDownload.Visibility = Visibility.Visible;
+                try
+                {
+                    File.Delete(Environment.GetFolderPath(Environment.SpecialFolder.Desktop) + "/" + filename);
+                }
+                catch (Exception)
+                {
+                }
+                txtmsg.Text = "Download failed. Please try again.";
+                return;
+            }
             txtmsg.Text = filename + " has been downloaded on your desktop. Please go to desktop and update new version.";
         }
     }
