@@ -203,7 +203,7 @@ namespace VellaZa
                             indexsgst = sgst.taxPer;
                             Mydata.SGST = Math.Round(sgst.taxPer, 2).ToString("G29");
                             meData.taxFor = 2;
-                            meData.taxAmt = (Product.netRate * Product.qty * sgst.taxPer / 100).ToString("G29");
+                            meData.taxAmt = (Product.netRate * Product.qty * (100 - Product.disPer) / 100 * sgst.taxPer / 100).ToString("G29");
                             Mydata.objPrdtaxt.Add(meData);
                         }
                         sgst = tab.objPrdTxs.Where<WindowPosPL.billingProductTaxsNTB>(c => c.productID.Equals(Product.productID) && c.taxName.Equals("CGST")).FirstOrDefault();
@@ -218,7 +218,7 @@ namespace VellaZa
                             indexcgst = sgst.taxPer;
                             Mydata.CGST = Math.Round(sgst.taxPer, 2).ToString("G29");
                             meData.taxFor = 2;
-                            meData.taxAmt = (Product.netRate * Product.qty * sgst.taxPer / 100).ToString("G29");
+                            meData.taxAmt = (Product.netRate * Product.qty * (100 - Product.disPer) / 100 * sgst.taxPer / 100).ToString("G29");
                             Mydata.objPrdtaxt.Add(meData);
                         }
                         sgst = tab.objPrdTxs.Where<WindowPosPL.billingProductTaxsNTB>(c => c.productID.Equals(Product.productID) && c.taxName.Equals("IGST")).FirstOrDefault();
@@ -233,7 +233,7 @@ namespace VellaZa
                             index = sgst.taxPer;
                             Mydata.IGST = Math.Round(sgst.taxPer, 2).ToString("G29");
                             meData.taxFor = 2;
-                            meData.taxAmt = (Product.netRate * Product.qty * sgst.taxPer / 100).ToString("G29");
+                            meData.taxAmt = (Product.netRate * Product.qty * (100 - Product.disPer) / 100 * sgst.taxPer / 100).ToString("G29");
                             Mydata.objPrdtaxt.Add(meData);
                         }
                         Mydata.ProductSr = Product.sr;
