@@ -401,6 +401,7 @@ namespace VellaZa
             try
             {
                 backgroundWorkerDiscountCoupon = new System.ComponentModel.BackgroundWorker();
+                backgroundWorkerDiscountCoupon.WorkerSupportsCancellation = true;
                 backgroundWorkerDiscountCoupon.DoWork += BackgroundWorkerDiscountCoupon_DoWork;
                 backgroundWorkerDiscountCoupon.RunWorkerCompleted += BackgroundWorkerDiscountCoupon_RunWorkerCompleted;
 
@@ -431,6 +432,11 @@ namespace VellaZa
                 wc.QueryString.Add("mobile", mobile);
 
                 string result = wc.DownloadString(CommonFunction.BASE_URL + "viaGetCustomerDiscount");
+                if (((BackgroundWorker)sender).CancellationPending)
+                {
+                    e.Cancel = true;
+                    return;
+                }
                 e.Result = result;
             }
             catch (Exception ex)
@@ -444,6 +450,14 @@ namespace VellaZa
             pgrdeduction.Visibility = Visibility.Hidden;
             try
             {
+                if (e.Cancelled)
+                {
+                    if (txtMobile.Text.Length > 9 && txtMobile.Text.Length < 12)
+                    {
+                        backgroundWorkerDiscountCoupon.RunWorkerAsync();
+                    }
+                    return;
+                }
                 string result = e.Result.ToString();
 
                 // Only a reply that parses as a decimal applies a discount; any other reply leaves
@@ -823,8 +837,8 @@ namespace VellaZa
                 if (SearchTextAddress.Length > 9 && SearchTextAddress.Length < 12)
                 {
                     // CancelAsync only requests cancellation. If the worker is still busy,
-                    // RunWorkerAsync throws InvalidOperationException, and the catch swallows it,
-                    // so that keystroke sends no new lookup.
+                    // RunWorkerAsync throws InvalidOperationException, and the catch swallows it;
+                    // the cancelled lookup starts a new one for the current number when it completes.
                     if (backgroundWorkerDiscountCoupon.IsBusy)
                     {
                         backgroundWorkerDiscountCoupon.CancelAsync();
