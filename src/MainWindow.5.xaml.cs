@@ -570,13 +570,18 @@ namespace VellaZa
             // while the three workers are busy.
             btnsyncall.Visibility = Visibility.Hidden;
             
-            // RunWorkerAsync throws if a worker is already busy; the three starts here are
-            // independent, so one busy worker stops the ones after it from starting.
-            backgroundWorkerProduct.RunWorkerAsync();
-            backgroundWorkerParty.RunWorkerAsync();
-            backgroundWorkerTeam.RunWorkerAsync();
+            // RunWorkerAsync throws if a worker is already busy, so a busy worker is left to
+            // finish its run and the others are still started.
+            if (!backgroundWorkerProduct.IsBusy)
+                backgroundWorkerProduct.RunWorkerAsync();
+            if (!backgroundWorkerParty.IsBusy)
+                backgroundWorkerParty.RunWorkerAsync();
+            if (!backgroundWorkerTeam.IsBusy)
+                backgroundWorkerTeam.RunWorkerAsync();
         }
        
+
+        private string productSyncStartDate = "";
 
         /// <summary>
         /// Builds the product worker once; the sync buttons reuse it, so it must be built before
@@ -620,6 +625,7 @@ namespace VellaZa
                 client.QueryString.Add("LastSyncDate", LastsyncDate);
                 // The service is asked only for changes since LastSyncDate; an empty date from a
                 // first run asks for everything.
+                productSyncStartDate = $"{DateTime.Now:yyyy-MM-dd HH:mm}";
                 string Data = client.DownloadString(CommonFunction.BASE_URL + "viasyncProductInd");
                 e.Result = Data;
                 // A reply of ten characters or fewer is treated as holding no data, so nothing is
@@ -665,10 +671,10 @@ namespace VellaZa
                 string result = e.Result.ToString();
                 if (result.Length > 10)
                 {
-                    // The new sync mark is the local clock at completion, to the minute, e.g.
-                    // "2024-03-05 14:07"; rows changed on the server between the request and this
-                    // moment fall inside the next delta window.
-                    string LastSyncDate = $"{DateTime.Now:yyyy-MM-dd HH:mm}";
+                    // The new sync mark is the local clock when the request was sent, to the
+                    // minute, e.g. "2024-03-05 14:07"; rows changed on the server after the
+                    // request fall inside the next delta window.
+                    string LastSyncDate = productSyncStartDate;
                     objSql.UpdateLastSync(LastSyncDate);
                     filldata();
 
