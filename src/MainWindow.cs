@@ -608,8 +608,8 @@ namespace VellaZa
                 {
                     paidAmt = Math.Round(TendorAmt,2);
                 }
-                // The single-mode amount is rewritten from paidAmt, so the entry already added to
-                // lstsplitbill keeps the amount it had when it was built.
+                // The single-mode amount is rewritten from paidAmt, and the entry already added to
+                // lstsplitbill is updated to that same amount.
                 if (pType == 6)
                 {
                     CardAmt = paidAmt.ToString();
@@ -625,6 +625,10 @@ namespace VellaZa
                 else if (pType == 26)
                 {
                     BankAmt = paidAmt.ToString();
+                }
+                if (pType == 1 || pType == 6 || pType == 21 || pType == 26)
+                {
+                    lstsplitbill[lstsplitbill.Count - 1].amount = paidAmt.ToString();
                 }
                 if (billType == 31)
                 {
