@@ -177,8 +177,8 @@ namespace VellaZa
 
         /// <summary>
         /// Builds the billing screen; a null objresult opens an empty bill, otherwise FilleditData
-        /// loads it for editing. Any exception during setup is swallowed, so a failure part way
-        /// leaves the remaining steps undone with no message shown.
+        /// loads it for editing. Any exception during setup is shown in a message box, and a
+        /// failure part way leaves the remaining steps undone.
         /// </summary>
         public MainWindow(ViewInvoicePL objresult, int PageType)
         {
@@ -188,7 +188,7 @@ namespace VellaZa
                     this.objresult = objresult;
                     InitializeComponent();
 
-                    MessageBox.Show("Home Page");
+                    System.Diagnostics.Debug.WriteLine("Home Page");
 
                    
                     objSql = new DbConnection(0);
@@ -415,7 +415,7 @@ namespace VellaZa
                     txtMobile.Focus();
                     txtappversion.Text = CommonFunction.GetAppVersion();
                 }
-                catch (Exception e) { }
+                catch (Exception e) { MessageBox.Show(e.Message); }
             }
         }
 
