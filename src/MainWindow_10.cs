@@ -47,6 +47,7 @@ namespace VellaZa {
                 string DelState = "";
                 string DelPincode = "";
                 string PaymentRemarks = "";
+                bool deliveryMissing = false;
                 using (WebClient client = new WebClient()) {
                     var data = new NameValueCollection();
                     data["billPayModJsn"] = isMultiPaymentMode;
@@ -138,6 +139,7 @@ namespace VellaZa {
                                 this.IsHitTestVisible = false;
                                 this.Opacity = .5;
                                 popaddress.IsOpen = true;
+                                deliveryMissing = true;
                                 return;
                             }
                             data["DelAddress"] = txtDeladdress.Text;
@@ -150,6 +152,9 @@ namespace VellaZa {
                             DelPincode = txtDelPincode.Text;
                         }
                     });
+                    if (deliveryMissing) {
+                        return;
+                    }
                     // The bill date is formatted separately from the invoice number and read from
                     // the clock a moment later, so the two may differ by milliseconds.
                     String BillDate = string.Format("{0:dd-MMM-yyyy HH:mm:ss}", DateTime.Now);
@@ -226,6 +231,7 @@ namespace VellaZa {
                 // message box.
                 e.Result = result;
             } catch (Exception ex) {
+                e.Result = ex.Message;
             }
         }
 
@@ -680,7 +686,7 @@ namespace VellaZa {
         private void BackgroundWorkerOutlet_RunWorkerCompletedDayEnd(object sender, RunWorkerCompletedEventArgs e) {
             pgrdaystart.Visibility = Visibility.Collapsed;
             String result;
-            result = e.Result.ToString();
+            result = Convert.ToString(e.Result);
 
             // Only the exact response "1" counts as the day started. It clears isDayEnded and
             // shows the billing panels. Any other response restores the start button.
