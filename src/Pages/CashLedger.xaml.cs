@@ -70,8 +70,8 @@ namespace VellaZa.Pages {
         }
         void BackgroundWorker1_RunWorkerCompleted(object sender,System.ComponentModel.RunWorkerCompletedEventArgs e) {
             try {
-                // If DoWork threw, reading e.Result throws here and the catch below swallows it,
-                // so the progress bar stays visible and the grid stays empty.
+                // If DoWork threw, reading e.Result throws here and the catch below hides the
+                // progress bar and shows the error to the user.
                 string s=e.Result.ToString();
                 pgrinvoice.Visibility=System.Windows.Visibility.Collapsed;
                 mData=new List<WindowPosPL.CashLedgerPL>();
@@ -128,7 +128,9 @@ namespace VellaZa.Pages {
                     // from the listed rows; e.g. 500.00 + 1200.00 - 300.00 gives 1500.00.
                     txtclossingamt.Text=(cashInHandcls.ttOpeningAMT+cashInHandcls.ttinAMT-cashInHandcls.ttOutAMT).ToString("0.00");
                 }
-            } catch(Exception) {
+            } catch(Exception ex) {
+                pgrinvoice.Visibility=System.Windows.Visibility.Collapsed;
+                MessageBox.Show(e.Error != null ? e.Error.Message : ex.Message);
             }
         }
         void ListViewItem_PreviewMouseLeftButtonDown(object sender,MouseButtonEventArgs e) {
