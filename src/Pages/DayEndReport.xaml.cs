@@ -68,6 +68,12 @@ namespace VellaZa.Pages
             }
             catch (Exception ex)
             {
+                e.Result = "";
+                Dispatcher.Invoke(() =>
+                {
+                    pgrinvoice.Visibility = Visibility.Hidden;
+                    MessageBox.Show(this, "Unable to load day end report: " + ex.Message);
+                });
             }
         }
         private void BackgroundWorkerOutlet_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
