@@ -442,16 +442,16 @@ namespace VellaZa.Pages
             e.Result = result;
         }
         /// <summary>
-        /// e.Result is read before the spinner is hidden. If the download threw, the exception
-        /// jumps to the empty catch, leaving the spinner visible and the invoice panel collapsed.
+        /// The spinner is hidden and the invoice panel shown before e.Result is read. If the
+        /// download threw, the catch shows the error message to the user.
         /// </summary>
         private void BackgroundWorker1_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             try
             {
-                string result = e.Result.ToString();
                 pgrinvoice.Visibility = Visibility.Collapsed;
                 stkinvoice.Visibility = Visibility.Visible;
+                string result = e.Result.ToString();
                 // A response of ten characters or fewer is treated as "no bill": the panel shows
                 // with every field empty and objresult left as the empty default.
                 if (result.Length > 10)
@@ -752,7 +752,7 @@ namespace VellaZa.Pages
             }
             catch (Exception ex)
             {
-
+                MessageBox.Show(e.Error != null ? e.Error.Message : ex.Message);
             }
         }
 
