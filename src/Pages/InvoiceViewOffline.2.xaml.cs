@@ -74,8 +74,8 @@ namespace VellaZa.Pages
 					{
 						// Without a percentage discount, gross price is net rate plus tax per
 						// unit, e.g. rate 100, tax amount 36 on qty 2 gives 118. A zero qty
-						// divides by zero here and throws.
-						prd.grossAmt = prd.netRate + (prd.ttTaxAmt / prd.qty);
+						// adds no per-unit tax.
+						prd.grossAmt = prd.netRate + (prd.qty != 0 ? prd.ttTaxAmt / prd.qty : 0);
 						prd.grossAmt = Math.Round(prd.grossAmt);
 					}
 					if (prd.disPer > 0)
