@@ -53,7 +53,7 @@ namespace VellaZa.Pages
 
                 // Combo products are left out. Each HSN group sums its members' netRate, which is
                 // matched against tax groups below.
-                var groupByHSN = objPrdLst.Where(j => !j.isComboPrd).GroupBy(j => new { j.HsnSac }).Select(j => new { j.Key.HsnSac, disAmt = j.Sum(s => s.disAmt), MRPdisAmt = j.Sum(s => s.MRPdisAmt), netAmt = j.Sum(s => s.netAmt), netRate = j.Sum(s => s.netRate) });
+                var groupByHSN = objPrdLst?.Where(j => !j.isComboPrd).GroupBy(j => new { j.HsnSac }).Select(j => new { j.Key.HsnSac, disAmt = j.Sum(s => s.disAmt), MRPdisAmt = j.Sum(s => s.MRPdisAmt), netAmt = j.Sum(s => s.netAmt), netRate = j.Sum(s => s.netRate) });
                 /*discount*/
                 if (objlst.TTPrdDisAmt > 0)
                 {
