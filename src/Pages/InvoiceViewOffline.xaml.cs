@@ -451,8 +451,7 @@ namespace VellaZa.Pages
                     objtax.taxname = "GST No";
                     objtax.taxNumber = objoutlet.fieldValueTxt;
                     objTxNumbersNew.Add(objtax);
-                    objtax.taxname = "GST No:" + objoutlet.fieldValueTxt;
-                    lsttax.Add(objtax);
+                    lsttax.Add(new myCompanyTaxNumbersTB { taxname = "GST No:" + objoutlet.fieldValueTxt, taxNumber = objoutlet.fieldValueTxt });
                 }
 
                 List<GSTtaxPL> objGstno = objSql.getOutletTax(objoutlet.sr);
@@ -464,8 +463,7 @@ namespace VellaZa.Pages
                         objtax.taxname = itm.fieldName;
                         objtax.taxNumber = itm.fieldValueTxt;
                         objTxNumbersNew.Add(objtax);
-                        objtax.taxname = itm.fieldName + ":" + itm.fieldValueTxt;
-                        lsttax.Add(objtax);
+                        lsttax.Add(new myCompanyTaxNumbersTB { taxname = itm.fieldName + ":" + itm.fieldValueTxt, taxNumber = itm.fieldValueTxt });
                     }
                 }
                 if (lsttax.Count > 0)
