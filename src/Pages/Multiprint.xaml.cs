@@ -333,7 +333,7 @@ namespace VellaZa.Pages
             }
             catch (Exception ex)
             {
-
+                MessageBox.Show(ex.Message);
             }
         }
 
