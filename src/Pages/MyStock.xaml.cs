@@ -213,7 +213,11 @@ namespace VellaZa.Pages
             }
             catch (System.Exception ex)
             {
-
+                this.Dispatcher.Invoke(() =>
+                {
+                    pgrinvoice.Visibility = Visibility.Hidden;
+                    MessageBox.Show(ex.Message);
+                });
             }
         }
         private void BackgroundWorker1_RunWorkerCompleted(object sender, System.ComponentModel.RunWorkerCompletedEventArgs e)
