@@ -184,6 +184,8 @@ namespace VellaZa.Pages
             // This must be set before the run starts. DoWork reads it to pick the progress bar and
             // add cmd=Download, and completion reads it to show the reply as a message instead of
             // the list.
+            if (backgroundWorker1.IsBusy)
+                return;
             download = true;
             try
             {
@@ -213,9 +215,14 @@ namespace VellaZa.Pages
         {
             try
             {
-                var json = e.Result.ToString();
                 pgrinvoice.Visibility = Visibility.Hidden;
                 pgrinvoicedwn.Visibility = Visibility.Hidden;
+                if (e.Result == null)
+                {
+                    MessageBox.Show("Unable to load the report. Please try again.");
+                    return;
+                }
+                var json = e.Result.ToString();
                 if (download == true)
                     MessageBox.Show(json);
                 else
