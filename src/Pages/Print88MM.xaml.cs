@@ -764,6 +764,7 @@ namespace VellaZa.Pages
                         new XpsSerializationManager(new XpsPackagingPolicy(xpsDoc),
                         false);
                     rsm.SaveAsXaml(grdprint);
+                    rsm.Commit();
                     FixedDocumentSequence fds = xpsDoc.GetFixedDocumentSequence();
                     // Only the first document reference of the sequence is printed.
                     FixedDocument fdoc = fds.References[0].GetDocument(false);
