@@ -256,13 +256,13 @@ namespace VellaZa.Pages
                     result = client.DownloadString(CommonFunction.BASE_URL + "viaGetInvoiceList");
                 }
 
-                // When the request throws, e.Result is never set, and the completion handler's
-                // ToString then fails and is swallowed, leaving the progress bar visible.
+                // When the request throws, e.Result is never set; the error is passed on and the
+                // completion handler hides the progress bar and shows it.
                 e.Result = result;
             }
             catch (Exception ex)
             {
-
+                throw;
             }
         }
 
@@ -336,9 +336,14 @@ namespace VellaZa.Pages
         {
             try
             {
-                var values = e.Result.ToString();
                 pgrinvoice.Visibility = Visibility.Hidden;
                 pgrinvoicedwn.Visibility = Visibility.Hidden;
+                if (e.Error != null || e.Result == null)
+                {
+                    MessageBox.Show(e.Error != null ? e.Error.Message : "Unable to load data. Please try again.");
+                    return;
+                }
+                var values = e.Result.ToString();
                 if (download)
                 {
                     MessageBox.Show(values);
