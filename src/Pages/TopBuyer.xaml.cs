@@ -183,7 +183,7 @@ namespace VellaZa.Pages
             }
             catch (Exception ex)
             {
-
+                throw;
             }
         }
 
@@ -238,10 +238,16 @@ namespace VellaZa.Pages
         {
             try
             {
-                String dt = e.Result.ToString();
-
                 pgrinvoice.Visibility = Visibility.Collapsed;
                 pgrinvoicedwn.Visibility = Visibility.Collapsed;
+
+                if (e.Error != null)
+                {
+                    MessageBox.Show(e.Error.Message);
+                    return;
+                }
+
+                String dt = e.Result.ToString();
 
 
                 // For a download the server reply is shown as-is and the list is not touched.
