@@ -51,6 +51,8 @@ namespace VellaZa.Pages
         {
             try
             {
+                if (backgroundWorker1.IsBusy)
+                    return;
                 download = false;
                 // The old rows are cleared from the screen right away, so stale results do not
                 // show while the new request runs.
@@ -89,8 +91,8 @@ namespace VellaZa.Pages
                 backgroundWorker1.RunWorkerCompleted += new RunWorkerCompletedEventHandler(BackgroundWorker1_RunWorkerCompleted);
                 // The first load starts as soon as the window is built, before any Search click.
                 // Calling RunWorkerAsync while a run is still busy throws
-                // InvalidOperationException. The callers' empty catch blocks swallow it, so clicks
-                // made during a load are ignored.
+                // InvalidOperationException. The callers check IsBusy first, so clicks made during
+                // a load are ignored.
                 backgroundWorker1.RunWorkerAsync();
             }
             catch (Exception ex)
@@ -183,6 +185,8 @@ namespace VellaZa.Pages
         }
         private void textbox1_MouseLeftButtonDownLadInvoice(object sender, MouseButtonEventArgs e)
         {
+            if (backgroundWorker1.IsBusy)
+                return;
             download = true;
             try
             {
@@ -212,11 +216,16 @@ namespace VellaZa.Pages
         {
             try
             {
-                // A null result makes ToString throw here, and the catch swallows it, so nothing
+                // A null result means the request failed, so an error is shown and nothing else
                 // on screen is updated.
-                var result = e.Result.ToString();
                 pgrinvoice.Visibility = Visibility.Collapsed;
                 pgrinvoicedwn.Visibility = Visibility.Collapsed;
+                if (e.Result == null)
+                {
+                    System.Windows.MessageBox.Show("Unable to load data. Please try again.");
+                    return;
+                }
+                var result = e.Result.ToString();
 
 
                 if (download == true)
