@@ -183,7 +183,7 @@ namespace VellaZa.Pages
             }
             catch (Exception ex)
             {
-                
+                throw;
             }
         }
 
@@ -210,6 +210,10 @@ namespace VellaZa.Pages
         }
         private void textbox1_MouseLeftButtonDownLadInvoice(object sender, MouseButtonEventArgs e)
         {
+            if (backgroundWorker1.IsBusy)
+            {
+                return;
+            }
             download = true;
             try
             {
@@ -241,9 +245,14 @@ namespace VellaZa.Pages
         {
             try
             {
-                string responsebody = e.Result.ToString();
                 pgrinvoice.Visibility = Visibility.Collapsed;
                 pgrinvoicedwn.Visibility = Visibility.Collapsed;
+                if (e.Error != null)
+                {
+                    MessageBox.Show(e.Error.Message);
+                    return;
+                }
+                string responsebody = e.Result.ToString();
                 if (download)
                 {
                     MessageBox.Show(responsebody);
