@@ -165,7 +165,7 @@ namespace VellaZa.Pages
             }
             catch (Exception ex)
             {
-
+                throw;
             }
         }
         private void textbox1_MouseLeftButtonDownfDt(object sender, System.Windows.Input.MouseButtonEventArgs e)
@@ -221,11 +221,16 @@ namespace VellaZa.Pages
         {
             try
             {
-                // If DoWork caught an exception, Result stays null and this line throws. The catch
-                // then leaves the list unchanged.
-                string href = e.Result.ToString();
                 pgrinvoice.Visibility = System.Windows.Visibility.Hidden;
                 pgrinvoicedwn.Visibility = System.Windows.Visibility.Hidden;
+                if (e.Error != null)
+                {
+                    MessageBox.Show(e.Error.Message);
+                    return;
+                }
+                // A failed request is reported above, so Result is only read after a response
+                // arrived.
+                string href = e.Result.ToString();
                 if (download)
                 {
                     MessageBox.Show(href);
