@@ -157,13 +157,13 @@ namespace VellaZa.Pages
                 String Response = "";
                 Response = wc.DownloadString(CommonFunction.BASE_URL + "viaGetTopStocks");
                 // The raw reply is handed to RunWorkerCompleted. If the call throws, the exception
-                // is swallowed here and Result stays null.
+                // is passed on to RunWorkerCompleted as Error.
                 e.Result = Response;  
 
             }
             catch (Exception)
             {
-
+                throw;
             }
         }
 
@@ -221,12 +221,16 @@ namespace VellaZa.Pages
         {
             try
             {
-                // A null Result makes this throw into the catch, so nothing below runs for a
-                // failed request.
-                string contents = e.Result.ToString();
-
+                // The progress bars are hidden first; a failed request shows its error and stops
+                // here.
                 pgrinvoice.Visibility = Visibility.Collapsed;
                 pgrinvoicedwn.Visibility = Visibility.Collapsed;
+                if (e.Error != null)
+                {
+                    MessageBox.Show(e.Error.Message);
+                    return;
+                }
+                string contents = e.Result.ToString();
                 if (download == true)
                 {
                     MessageBox.Show(contents);
