@@ -136,7 +136,7 @@ namespace VellaZa.Pages
         }
         /// <summary>
         /// Fills every field of the invoice from objresult. Any exception stops filling at that
-        /// point and is discarded, so the print then shows whatever was filled before it.
+        /// point and is shown to the user, so the print then shows whatever was filled before it.
         /// </summary>
         private void FillData()
         {
@@ -458,6 +458,7 @@ namespace VellaZa.Pages
             }
             catch (Exception ex)
             {
+                MessageBox.Show("Invoice details could not be filled completely: " + ex.Message);
             }
         }
         /// <summary>
