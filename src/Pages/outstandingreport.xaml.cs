@@ -174,6 +174,7 @@ namespace VellaZa.Pages
             }
             catch (Exception ex)
             {
+                throw;
             }
         }
 
@@ -200,11 +201,13 @@ namespace VellaZa.Pages
         {
             // The flag must be set before the worker starts, since DoWork and RunWorkerCompleted
             // both read it.
+            if (backgroundWorker1.IsBusy)
+            {
+                return;
+            }
             download = true;
             try
             {
-                // RunWorkerAsync throws if the worker is still busy; that exception ends up in the
-                // catch below.
                 backgroundWorker1.RunWorkerAsync();
             }
             catch (Exception ex)
@@ -382,7 +385,9 @@ namespace VellaZa.Pages
             }
             catch (Exception EX)
             {
-
+                pgrinvoice.Visibility = Visibility.Hidden;
+                pgrinvoicedwn.Visibility = Visibility.Hidden;
+                MessageBox.Show(e.Error != null ? e.Error.Message : EX.Message);
             }
             finally
             {
