@@ -33,11 +33,12 @@ namespace VellaZa
         /// </summary>
         public MainWindow Mainwin = new MainWindow(null, 0);
         /// <summary>
-        /// Raised with the chosen product; a caller must subscribe before the user picks a row, or
-        /// the Invoke call throws.
+        /// Raised with the chosen product; a caller must subscribe before the user picks a row to
+        /// receive it.
         /// </summary>
         public event Action<ProductPL> ChildUpdated;
         private string Search = ""; // STRING TO STORE SEARCH VALUE
+        private string sentSearch = "";
         private Productcls objpl;
         /// <summary>
         /// Loads the list once at open with an empty search, then again as the user types.
@@ -68,10 +69,11 @@ namespace VellaZa
             WebClient wc = new WebClient();
             wc.QueryString.Add("Userid", Userid);
             wc.QueryString.Add("Tokenkey", LoginKey);
-            wc.QueryString.Add("Search", Search);
+            sentSearch = Search;
+            wc.QueryString.Add("Search", sentSearch);
             // Runs on a worker thread, so only the progress bar change above goes through the
             // Dispatcher. A failed download ends here, and reading e.Result in the completed
-            // handler then throws into its empty catch.
+            // handler then throws into its catch, which shows a message.
             string xmldata1 = wc.DownloadString(CommonFunction.BASE_URL + "viasyncProduct");
             e.Result = xmldata1;
         }
@@ -105,7 +107,12 @@ namespace VellaZa
                 }
             }
             catch (Exception WebException)
-            { }
+            {
+                txtmsg.Text = "Unable to load products";
+                txtmsg.Visibility = Visibility.Visible;
+            }
+            if (Search != sentSearch)
+                this.backgroundWorker1.RunWorkerAsync();
         }
         #endregion
         // HANDLER TO SHOW PRODUCT IN GRID
@@ -114,14 +121,16 @@ namespace VellaZa
             // Setting a new ItemsSource or clearing the selection also raises this event, with
             // SelectedIndex at -1.
             int currentRowIndex = lstdata.SelectedIndex;
-            ChildUpdated.Invoke(objpl.ojbStorLst[currentRowIndex]);
+            if (currentRowIndex < 0)
+                return;
+            ChildUpdated?.Invoke(objpl.ojbStorLst[currentRowIndex]);
             this.Close();
         }
         // HANDLER TO SEARCH VALUE WHEN USER TYPES
         private void textBox_TextChanged(object sender, TextChangedEventArgs e)
         {
             // Search is read by DoWork when it starts; text typed while a request runs updates
-            // Search but sends nothing until the next change.
+            // Search, and the completed handler sends it once that request ends.
             Search = txtsearch.Text.ToString(); // STRING TO STORE SEARCH VALUE
             if (!this.backgroundWorker1.IsBusy)
                 this.backgroundWorker1.RunWorkerAsync();
