@@ -64,11 +64,10 @@ namespace VellaZa
                             }
                         }
                     }
-                    // objDeduc is checked for null but objTax is not; a reply without objTax
-                    // throws into the empty catch, after the outlet row is already saved.
+                    // objDeduc and objTax are each checked for null before use.
                     if (Data.objDeduc != null && Data.objDeduc.Count > 0)
                         objbl.AddmyCompanyDeductionTB(Data.objDeduc);
-                    if (Data.objTax.Count > 0)
+                    if (Data.objTax != null && Data.objTax.Count > 0)
                     {
                         objbl.AddShippingNCmpAdressTBTaxes(Data.objTax, 1);
                     }
@@ -140,30 +139,29 @@ namespace VellaZa
                     {
                         dept = 1;
                     }
-                    // Each list is read without a null check, so a reply missing one list throws
-                    // and skips every list after it. The lists already saved stay saved.
+                    // Each list is checked for null, so a reply missing one list skips only that list.
                     Productcls Data = Newtonsoft.Json.JsonConvert.DeserializeObject<Productcls>(xmldata1);
-                    if (Data.ojbStorLst.Count > 0)
+                    if (Data.ojbStorLst != null && Data.ojbStorLst.Count > 0)
                     {
                         objbl.AddUsers(Data.ojbStorLst, dept);
                     }
-                    if (Data.objTaglist.Count > 0)
+                    if (Data.objTaglist != null && Data.objTaglist.Count > 0)
                     {
                         objbl.AddProductTags(Data.objTaglist);
                     }
-                    if (Data.objAddress.Count > 0)
+                    if (Data.objAddress != null && Data.objAddress.Count > 0)
                     {
                         objbl.AddBuyerCompanyShipmentTB(Data.objAddress, dept);
                     }
-                    if (Data.objcontact.Count > 0)
+                    if (Data.objcontact != null && Data.objcontact.Count > 0)
                     {
                         objbl.AddCUSTOMERTB(Data.objcontact, dept);
                     }
-                    if (Data.objRef.Count > 0)
+                    if (Data.objRef != null && Data.objRef.Count > 0)
                     {
                         objbl.AddRefShippingNCmpAdressTB(Data.objRef, dept);
                     }
-                    if (Data.objEmp.Count > 0)
+                    if (Data.objEmp != null && Data.objEmp.Count > 0)
                     {
                         objbl.AddEmployeeTB(Data.objEmp);
                     }
