@@ -582,6 +582,7 @@ namespace VellaZa
        
 
         private string productSyncStartDate = "";
+        private string partySyncStartDate = "";
 
         /// <summary>
         /// Builds the product worker once; the sync buttons reuse it, so it must be built before
@@ -839,6 +840,7 @@ namespace VellaZa
                 client.QueryString.Add("Userid", Userid);
                 client.QueryString.Add("Tokenkey", Loginkey);
                 client.QueryString.Add("LastSyncDate", LastsyncDate);
+                partySyncStartDate = $"{DateTime.Now:yyyy-MM-dd HH:mm}";
                 string Data = client.DownloadString(CommonFunction.BASE_URL + "viasyncBuyer");
                 e.Result = Data;
                 if (Data.Length > 10)
@@ -877,7 +879,7 @@ namespace VellaZa
                 string result = e.Result.ToString();
                 if (result.Length > 10)
                 {
-                    string LastSyncDate = $"{DateTime.Now:yyyy-MM-dd HH:mm}";
+                    string LastSyncDate = partySyncStartDate;
                     objSql.UpdateLastSyncParty(LastSyncDate);
                     filldata();
                 }

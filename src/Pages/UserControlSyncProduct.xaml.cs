@@ -23,6 +23,8 @@ namespace VellaZa.Pages
         private BackgroundWorker backgroundWorkerCount;
         private string LastSyncDate = "";
         private string LastSyncDateParty = "";
+        private string productSyncStartDate = "";
+        private string partySyncStartDate = "";
 
         /// <summary>
         /// Builds the page, loads stored counts, then starts the count check. filldata runs before
@@ -125,6 +127,7 @@ namespace VellaZa.Pages
                     // An empty LastSyncDate asks for every product. Otherwise it is the stored
                     // "yyyy-MM-dd HH:mm" value.
                     Client.QueryString.Add("LastSyncDate", LastSyncDate);
+                    productSyncStartDate = string.Format("{0:yyyy-MM-dd HH:mm}", DateTime.Now);
                     var Result = Client.DownloadString(CommonFunction.BASE_URL + "viasyncProductInd");
                     e.Result = Result;
                     // A response of 10 characters or fewer is taken as no data. The completed
@@ -166,9 +169,9 @@ namespace VellaZa.Pages
 
         }
         /// <summary>
-        /// Runs on the UI thread. The time stamped is the local time at completion, to the minute;
-        /// for example 2:05 pm gives "yyyy-MM-dd 14:05". filldata then reloads it into LastSyncDate
-        /// for the next incremental request.
+        /// Runs on the UI thread. The time stamped is the local time the request was sent, to the
+        /// minute; for example 2:05 pm gives "yyyy-MM-dd 14:05". filldata then reloads it into
+        /// LastSyncDate for the next incremental request.
         /// </summary>
         private void backgroundWorkerProduct_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
@@ -178,7 +181,7 @@ namespace VellaZa.Pages
 
                 if (returnString.Length > 10)
                 {
-                    string LastSyncDateNow = string.Format("{0:yyyy-MM-dd HH:mm}", DateTime.Now);
+                    string LastSyncDateNow = productSyncStartDate;
                     objSql.UpdateLastSync(LastSyncDateNow);
                     filldata();
                 }
@@ -319,6 +322,7 @@ namespace VellaZa.Pages
                     Client.QueryString.Add("Userid", Userid);
                     Client.QueryString.Add("Tokenkey", Key);
                     Client.QueryString.Add("LastSyncDate", LastSyncDateParty);
+                    partySyncStartDate = string.Format("{0:yyyy-MM-dd HH:mm}", DateTime.Now);
                     var Result = Client.DownloadString(CommonFunction.BASE_URL + "viasyncBuyer");
                     e.Result = Result;
                     if (Result.Length > 10)
@@ -378,7 +382,7 @@ namespace VellaZa.Pages
 
                 if (returnString.Length > 10)
                 {
-                    string LastSyncDateNow = string.Format("{0:yyyy-MM-dd HH:mm}", DateTime.Now);
+                    string LastSyncDateNow = partySyncStartDate;
                     objSql.UpdateLastSyncParty(LastSyncDateNow);
                     filldata();
                 }
