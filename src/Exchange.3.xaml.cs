@@ -770,8 +770,8 @@ namespace VellaZa
 
                 // With a short tender (possible only when credit sale is allowed or the bill is
                 // not an invoice), paidAmt is cut to the tender rounded to 2 places. The single
-                // payment mode's amount is then overwritten with it. The entry already added to
-                // lstsplitbill keeps its earlier text.
+                // payment mode's amount is then overwritten with it, and so is the entry already
+                // added to lstsplitbill.
                 if (TendorAmt < payAmt)
                 {
                     paidAmt = Math.Round((decimal)TendorAmt, 2);
@@ -787,6 +787,10 @@ namespace VellaZa
                 else if (pType == 1)
                 {
                     CashAmt = paidAmt.ToString();
+                }
+                if (pType == 1 || pType == 6 || pType == 21)
+                {
+                    lstsplitbill[lstsplitbill.Count - 1].amount = paidAmt.ToString();
                 }
 
                 if (billType == 31)
