@@ -912,7 +912,7 @@ namespace VellaZa
                     // by ProdId. Serial or stock-referenced items always get their own row.
                     if (obj.stkRefSr == "0" || string.IsNullOrEmpty(obj.stkRefSr))
                     {
-                        presentRow = mData.FindIndex(a => a.ProdId == obj.ProdID.ToString());
+                        presentRow = mData.FindIndex(a => a.ProdId == obj.ProdID.ToString() && (a.stkRefSr == "0" || string.IsNullOrEmpty(a.stkRefSr)));
                     }
                     if (presentRow >= 0 && mData.Count > presentRow)
                     {
