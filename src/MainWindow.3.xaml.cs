@@ -730,8 +730,8 @@ namespace VellaZa
                     {
                         isclickentertag = true;
                         // Running searches are asked to cancel before a new one starts.
-                        // RunWorkerAsync throws if the worker is still busy, and that exception is
-                        // swallowed below.
+                        // CancelAsync does not wait, so a busy search worker starts the new
+                        // search once its current run has completed.
                         if (backgroundWorkerSearch.IsBusy == true)
                         {
                             backgroundWorkerSearch.CancelAsync();
@@ -740,8 +740,7 @@ namespace VellaZa
                         {
                             backgroundWorker1.CancelAsync();
                         }
-                        checkData = true;
-                        backgroundWorkerSearch.RunWorkerAsync();
+                        CommonFunction.RunWhenIdle(backgroundWorkerSearch, () => checkData = true);
                     }
                 }
                 catch (Exception ex)
