@@ -278,8 +278,9 @@ namespace VellaZa
 
                 Fillstate();
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                MessageBox.Show(ex.Message);
             }
 
         }
