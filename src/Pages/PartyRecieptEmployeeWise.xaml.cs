@@ -53,6 +53,8 @@ namespace VellaZa.Pages
         {
             try
             {
+                if (backgroundWorker1.IsBusy)
+                    return;
                 download = false;
                 mData.Clear();
                 // Rebinding to the cleared list empties the view before the new search returns.
@@ -61,8 +63,6 @@ namespace VellaZa.Pages
                 // The text is captured here on the UI thread because DoWork only reads the field
                 // and cannot read the box.
                 Searchtxt = txtsearch.Text;
-                // RunWorkerAsync throws while a previous run is still busy. The catch swallows
-                // that, so a click during a load is ignored.
                 backgroundWorker1.RunWorkerAsync();
             }
             catch (Exception ex)

@@ -153,6 +153,8 @@ namespace VellaZa.Pages
         {
             try
             {
+                if (backgroundWorker1.IsBusy)
+                    return;
                 // A search must reset download, or a finished export would leave the next
                 // completion showing the raw reply in a message box instead of filling the list.
                 download = false;
@@ -162,8 +164,6 @@ namespace VellaZa.Pages
                 // redraw, because a plain List raises no change events.
                 lstproduct.ItemsSource = mData;
                 Searchtxt = txtsearch.Text;
-                // RunWorkerAsync throws while a run is still busy, and the catch below then drops
-                // this search with no message.
                 backgroundWorker1.RunWorkerAsync();
 
             }

@@ -59,7 +59,8 @@ namespace VellaZa.Pages
         {
             try
             {
-
+                if (backgroundWorker1.IsBusy)
+                    return;
                 download = false;
 
                 // The list is emptied and re-bound at once, so old rows vanish while the new query
@@ -72,8 +73,6 @@ namespace VellaZa.Pages
 
                 Searchtxt = txtsearch.Text;
 
-                // RunWorkerAsync throws InvalidOperationException if a run is still busy. The
-                // catch below absorbs it and this click does nothing further.
                 backgroundWorker1.RunWorkerAsync();
             }
             catch (Exception ex)
@@ -207,7 +206,9 @@ namespace VellaZa.Pages
         private void textbox1_MouseLeftButtonDownLadInvoice(object sender, MouseButtonEventArgs e)
         {
             // The flag must be set before the worker starts, because DoWork reads it to pick the
-            // progress bar and add the download command.
+            // progress bar and add the download command. A click during a run is ignored.
+            if (backgroundWorker1.IsBusy)
+                return;
             download = true;
             try
             {

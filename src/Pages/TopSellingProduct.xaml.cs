@@ -60,6 +60,8 @@ namespace VellaZa.Pages
         {
             try
             {
+                if (backgroundWorker1.IsBusy)
+                    return;
                 download = false;
                 // The list is cleared before the fetch, so a failed or short reply leaves the list
                 // empty.
@@ -69,8 +71,6 @@ namespace VellaZa.Pages
                 lstproduct.ItemsSource = null;
                 lstproduct.ItemsSource = mData;
                 Searchtxt = txtsearch.Text;
-                // A click while a request is still running makes RunWorkerAsync throw. The catch
-                // swallows it, so that click does nothing.
                 backgroundWorker1.RunWorkerAsync();
             }
             catch (Exception ex)

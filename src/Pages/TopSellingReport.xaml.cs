@@ -51,14 +51,14 @@ namespace VellaZa.Pages
         {
             try
             {
+                if (backgroundWorker1.IsBusy)
+                    return;
                 download = false;
                 mData.Clear();
                 // Same rebinding trick, so the cleared list shows as empty while the request runs.
                 this.lstproduct.ItemsSource = null;
                 this.lstproduct.ItemsSource = mData;
                 Searchtxt = txtsearch.Text;
-                // RunWorkerAsync throws when a request is already running. The catch swallows
-                // that, so a click during a load does nothing.
                 backgroundWorker1.RunWorkerAsync();
             }
             catch (Exception ex)
@@ -188,8 +188,10 @@ namespace VellaZa.Pages
         }
         private void textbox1_MouseLeftButtonDownLadInvoice(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
-            // The flag is set before the call. If the worker is busy, the running request's
-            // completion still sees it, and finally clears it.
+            // The flag is set before the call, and the completion clears it. A click during a
+            // load is ignored.
+            if (backgroundWorker1.IsBusy)
+                return;
             download = true;
             try
             {

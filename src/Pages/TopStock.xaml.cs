@@ -55,6 +55,8 @@ namespace VellaZa.Pages
         {
             try
             {
+                if (backgroundWorker1.IsBusy)
+                    return;
                 download = false;
                 mData.Clear();
                 // Clears the shown list before the new fetch, using the same null-then-reassign
@@ -62,8 +64,6 @@ namespace VellaZa.Pages
                 lstproduct.ItemsSource = null;
                 lstproduct.ItemsSource = mData;
                 Searchtxt = txtsearch.Text;                
-                // RunWorkerAsync throws while a fetch is still running. The catch turns such a
-                // click into a no-op.
                 backgroundWorker1.RunWorkerAsync();
 
             }
@@ -190,6 +190,8 @@ namespace VellaZa.Pages
         }
         private void textbox1_MouseLeftButtonDownLadInvoice(object sender, MouseButtonEventArgs e)
         {
+            if (backgroundWorker1.IsBusy)
+                return;
             download = true;
             try
             {

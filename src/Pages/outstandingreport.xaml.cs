@@ -53,6 +53,8 @@ namespace VellaZa.Pages
         {
             try
             {
+                if (backgroundWorker1.IsBusy)
+                    return;
                 download = false;
                 // The list is emptied and rebound before the request, so old rows vanish while the
                 // new search runs.
