@@ -21,6 +21,7 @@ namespace VellaZa.Tests
         {
             Assert.Equal(CommonFunction.ConvertMyDecimalword(14), CommonFunction.ConvertMyDecimalword(13.5m));
             Assert.Equal("3000000000", CommonFunction.ConvertMyDecimalword(3000000000m));
+            Assert.Equal("1500000000", CommonFunction.ConvertMyDecimalword(1500000000m));
         }
 
         [Theory]
