@@ -44,6 +44,8 @@ namespace VellaZa.Pages
         {
             try
             {
+                if (backgroundWorker1.IsBusy)
+                    return;
                 download = false;
                 mData.Clear();
                 lstproduct.ItemsSource = null;
@@ -57,6 +59,8 @@ namespace VellaZa.Pages
 
         private void textbox1_MouseLeftButtonDownLadInvoice(object sender, MouseButtonEventArgs e)
         {
+            if (backgroundWorker1.IsBusy)
+                return;
             download = true;
             try
             {
@@ -96,7 +100,7 @@ namespace VellaZa.Pages
                 }
             }
             catch (Exception)
-            { }
+            { throw; }
         }
 
         private void BackgroundWorker1_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
@@ -105,6 +109,11 @@ namespace VellaZa.Pages
             {
                 pgrinvoice.Visibility = Visibility.Hidden;
                 pgrinvoicedwn.Visibility = Visibility.Hidden;
+                if (e.Error != null)
+                {
+                    MessageBox.Show(e.Error.Message);
+                    return;
+                }
                 var json = e.Result.ToString();
                 if (download)
                     MessageBox.Show(json);
