@@ -52,13 +52,17 @@ namespace VellaZa.Pages
 
         /// <summary>
         /// The list is emptied and rebound before the fetch so that stale rows vanish at once.
-        /// RunWorkerAsync throws if a run is still busy, and the catch swallows that, so a second
-        /// click during a load is dropped.
+        /// A click while a run is still busy returns at once, so a second click during a load is
+        /// dropped.
         /// </summary>
         private void Button_ClickSearch(object sender, RoutedEventArgs e)
         {
             try
             {
+                if (backgroundWorker1.IsBusy)
+                {
+                    return;
+                }
                 download = false;
                 mData.Clear();
                 lstproduct.ItemsSource = null;
@@ -165,13 +169,13 @@ namespace VellaZa.Pages
                 }
                 string strresponcestring = "";
                 strresponcestring = webclient.DownloadString(CommonFunction.BASE_URL + "viaGetDateWiseSale");
-                // If the request throws, e.Result stays null. e.Result.ToString() in the completed
-                // handler then throws, and that exception is swallowed there, so the progress bars
-                // are not collapsed in that case.
+                // If the request throws, the exception is passed on to the completed handler as
+                // e.Error.
                 e.Result = strresponcestring;
             }
             catch (Exception ex)
             {
+                throw;
             }
         }
         /// <summary>
@@ -196,12 +200,15 @@ namespace VellaZa.Pages
         }
 
         /// <summary>
-        /// download is set before starting. If the worker is busy, RunWorkerAsync throws and is
-        /// ignored, but download stays true, so the in-flight listing result is then shown as a
-        /// message box.
+        /// download is set before starting. A click while the worker is busy returns at once and
+        /// leaves download unchanged.
         /// </summary>
         private void textbox1_MouseLeftButtonDownLadInvoice(object sender, MouseButtonEventArgs e)
         {
+            if (backgroundWorker1.IsBusy)
+            {
+                return;
+            }
             download = true;
             try
             {
@@ -237,9 +244,14 @@ namespace VellaZa.Pages
         {
             try
             {
-                string responsedata = e.Result.ToString();
                 pgrinvoice.Visibility = Visibility.Collapsed;
                 pgrinvoicedwn.Visibility = Visibility.Collapsed;
+                if (e.Error != null)
+                {
+                    MessageBox.Show(e.Error.Message);
+                    return;
+                }
+                string responsedata = e.Result.ToString();
                 if (download)
                 {
                     MessageBox.Show(responsedata);
