@@ -60,13 +60,17 @@ namespace VellaZa.Pages
         {
             try
             {
+                if (backgroundWorker1.IsBusy)
+                {
+                    return;
+                }
                 download = false;
                 mData.Clear();
                 lstproduct.ItemsSource = null;
                 lstproduct.ItemsSource = mData;
                 Searchtxt = txtsearch.Text;
-                // RunWorkerAsync throws while a request is still running, and the catch drops that
-                // click, so only one request is in flight at a time.
+                // A click while a request is still running returns above, so only one request is
+                // in flight at a time.
                 backgroundWorker1.RunWorkerAsync();
             }
             catch (Exception)
@@ -113,7 +117,8 @@ namespace VellaZa.Pages
         }
 
         /// <summary>
-        /// Runs on a worker thread. Any failure here leaves e.Result null.
+        /// Runs on a worker thread. Any failure here is passed on to the completed handler as
+        /// e.Error.
         /// </summary>
         private void BackgroundWorker1_DoWork(object sender, DoWorkEventArgs e)
         {
@@ -181,7 +186,7 @@ namespace VellaZa.Pages
             }
             catch (Exception)
             {
-
+                throw;
 
             }
 
@@ -206,11 +211,15 @@ namespace VellaZa.Pages
 
         /// <summary>
         /// The download flag is set before starting, and the completion handler's finally block
-        /// clears it, so a later search runs in list mode. If the worker is busy, the flag stays
-        /// set until that running request completes.
+        /// clears it, so a later search runs in list mode. A click while the worker is busy returns
+        /// at once and leaves the flag unchanged.
         /// </summary>
         private void textbox1_MouseLeftButtonDownLadInvoice(object sender, MouseButtonEventArgs e)
         {
+            if (backgroundWorker1.IsBusy)
+            {
+                return;
+            }
             download = true;
             try
             {
@@ -248,9 +257,14 @@ namespace VellaZa.Pages
         {
             try
             {
-                string BillBookingResult = e.Result.ToString();
                 pgrinvoice.Visibility = Visibility.Hidden;
                 pgrinvoicedwn.Visibility = Visibility.Hidden;
+                if (e.Error != null)
+                {
+                    MessageBox.Show(e.Error.Message);
+                    return;
+                }
+                string BillBookingResult = e.Result.ToString();
                 if (download == true)
                 {
                     MessageBox.Show(BillBookingResult);
