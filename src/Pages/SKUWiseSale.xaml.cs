@@ -52,6 +52,10 @@ namespace VellaZa.Pages
         {
             try
             {
+                if (backgroundWorker1.IsBusy)
+                {
+                    return;
+                }
                 download = false;
 
 
@@ -63,8 +67,7 @@ namespace VellaZa.Pages
                 lstproduct.ItemsSource = mData;
 
                 Searchtxt = txtsearch.Text;
-                // RunWorkerAsync throws InvalidOperationException while a request is still
-                // running, and the catch drops this click.
+                // A click while a request is still running returns above, so it is dropped.
                 backgroundWorker1.RunWorkerAsync();
                 
                 
@@ -173,14 +176,13 @@ namespace VellaZa.Pages
                 string str;
                 str = "";
 
-                // Any failure here is swallowed, which leaves e.Result unset. RunWorkerCompleted
-                // then throws on ToString, and its catch skips all screen updates.
+                // Any failure here is passed on to RunWorkerCompleted as e.Error.
                 str = worker.DownloadString(CommonFunction.BASE_URL + "viaGetSkuWiseSale");
 
                 e.Result = str;
                 
             }
-            catch (Exception ex) { }
+            catch (Exception ex) { throw; }
 
 
         }
@@ -202,6 +204,10 @@ namespace VellaZa.Pages
         }
         private void textbox1_MouseLeftButtonDownLadInvoice(object sender, MouseButtonEventArgs e)
         {
+            if (backgroundWorker1.IsBusy)
+            {
+                return;
+            }
             download = true;
 
             try
@@ -232,14 +238,19 @@ namespace VellaZa.Pages
             try
             {
                 string str;
-                // e.Result is null when DoWork failed, so this throws into the catch below. The
-                // finally block still clears download.
-                str = e.Result.ToString();
 
                 // Both bars are hidden whatever the mode, so a bar left visible by either kind of
                 // request is cleared.
                 pgrinvoice.Visibility = System.Windows.Visibility.Hidden;
                 pgrinvoicedwn.Visibility = System.Windows.Visibility.Hidden;
+                // When DoWork failed, the error is shown and nothing else is updated. The finally
+                // block still clears download.
+                if (e.Error != null)
+                {
+                    System.Windows.MessageBox.Show(e.Error.Message);
+                    return;
+                }
+                str = e.Result.ToString();
                 if (download)
                 {
                     // In download mode the raw server reply is shown as it is, and nothing is
