@@ -131,22 +131,25 @@ namespace VellaZa.Pages
                 // The login key travels in the query string with the user id. The reply is the raw
                 // JSON text.
                 string JSONresult = web.DownloadString(CommonFunction.BASE_URL + "GetProductWithTags");
-                // If the request throws, Result is never set. RunWorkerCompleted then fails on the
-                // null and the list keeps its old rows.
+                // If the request throws, the exception is passed on to RunWorkerCompleted as
+                // e.Error.
                 e.Result = JSONresult;
             }
             catch (Exception ex)
-            { }
+            { throw; }
         }
 
         private void BackgroundWorker1_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             try
             {
-                string val = e.Result.ToString();
-                // Only reached when a result exists. After a failed request the progress bar stays
-                // visible.
                 pgrinvoice.Visibility = Visibility.Collapsed;
+                if (e.Error != null)
+                {
+                    MessageBox.Show(e.Error.Message);
+                    return;
+                }
+                string val = e.Result.ToString();
                 // Replies of 10 characters or fewer are treated as having no data, and the list is
                 // left unchanged.
                 if (val.Length > 10)
