@@ -54,11 +54,14 @@ namespace VellaZa.Pages
             LastSyncDate = "";
             LastSyncDateParty = "";
             Clicktype = 1;
-            // RunWorkerAsync throws InvalidOperationException if that worker is still busy. The
-            // exception is not caught here.
-            backgroundWorkerProduct.RunWorkerAsync();
-            backgroundWorkerParty.RunWorkerAsync();
-            backgroundWorkerTeam.RunWorkerAsync();
+            // RunWorkerAsync throws InvalidOperationException if that worker is still busy, so a
+            // busy worker is left to finish its run and the others are still started.
+            if (!backgroundWorkerProduct.IsBusy)
+                backgroundWorkerProduct.RunWorkerAsync();
+            if (!backgroundWorkerParty.IsBusy)
+                backgroundWorkerParty.RunWorkerAsync();
+            if (!backgroundWorkerTeam.IsBusy)
+                backgroundWorkerTeam.RunWorkerAsync();
         }
 
         private void Button_Click_synTeam(object sender, RoutedEventArgs e)
