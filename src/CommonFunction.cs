@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Linq;
 using System.Reflection;
 using System.Text.RegularExpressions;
@@ -119,9 +120,9 @@ namespace VellaZa
 
         public static string ConvertMyDecimalword(decimal numberDec)
         {
-            // Values above two billion fall back to plain digits, keeping the int cast below in
-            // range.
-            if (numberDec > 2000000000)
+            // Values that round to a billion or more fall back to plain digits, keeping the int
+            // cast and the group names below in range.
+            if (Math.Round(numberDec) >= 1000000000)
             {
                 return numberDec.ToString();
             }
@@ -572,7 +573,9 @@ namespace VellaZa
                     return 27;
                 case "ICICI Pay":
                     return 28;
-                // Unknown or null text, and "Store Credit", default to 1 (Cash).
+                case "Store Credit":
+                    return 29;
+                // Unknown or null text default to 1 (Cash).
                 default:
                     return 1;
             }
@@ -706,6 +709,31 @@ namespace VellaZa
             // this will contain filename.txt
             string filename = System.IO.Path.GetFileName(uri.LocalPath);
             return filename;
+        }
+
+        /// <summary>
+        /// Starts the worker, or, while it is still busy, once its current run has completed.
+        /// beforeRun is called just before the start.
+        /// </summary>
+        public static void RunWhenIdle(BackgroundWorker worker, Action beforeRun)
+        {
+            if (!worker.IsBusy)
+            {
+                beforeRun();
+                worker.RunWorkerAsync();
+                return;
+            }
+            RunWorkerCompletedEventHandler handler = null;
+            handler = (s, e) =>
+            {
+                worker.RunWorkerCompleted -= handler;
+                if (!worker.IsBusy)
+                {
+                    beforeRun();
+                    worker.RunWorkerAsync();
+                }
+            };
+            worker.RunWorkerCompleted += handler;
         }
     }
 }

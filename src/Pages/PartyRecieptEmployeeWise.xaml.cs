@@ -53,6 +53,8 @@ namespace VellaZa.Pages
         {
             try
             {
+                if (backgroundWorker1.IsBusy)
+                    return;
                 download = false;
                 mData.Clear();
                 // Rebinding to the cleared list empties the view before the new search returns.
@@ -61,8 +63,6 @@ namespace VellaZa.Pages
                 // The text is captured here on the UI thread because DoWork only reads the field
                 // and cannot read the box.
                 Searchtxt = txtsearch.Text;
-                // RunWorkerAsync throws while a previous run is still busy. The catch swallows
-                // that, so a click during a load is ignored.
                 backgroundWorker1.RunWorkerAsync();
             }
             catch (Exception ex)
@@ -184,6 +184,8 @@ namespace VellaZa.Pages
             // This must be set before the run starts. DoWork reads it to pick the progress bar and
             // add cmd=Download, and completion reads it to show the reply as a message instead of
             // the list.
+            if (backgroundWorker1.IsBusy)
+                return;
             download = true;
             try
             {
@@ -213,9 +215,14 @@ namespace VellaZa.Pages
         {
             try
             {
-                var json = e.Result.ToString();
                 pgrinvoice.Visibility = Visibility.Hidden;
                 pgrinvoicedwn.Visibility = Visibility.Hidden;
+                if (e.Result == null)
+                {
+                    MessageBox.Show("Unable to load the report. Please try again.");
+                    return;
+                }
+                var json = e.Result.ToString();
                 if (download == true)
                     MessageBox.Show(json);
                 else

@@ -153,6 +153,8 @@ namespace VellaZa.Pages
         {
             try
             {
+                if (backgroundWorker1.IsBusy)
+                    return;
                 // A search must reset download, or a finished export would leave the next
                 // completion showing the raw reply in a message box instead of filling the list.
                 download = false;
@@ -162,8 +164,6 @@ namespace VellaZa.Pages
                 // redraw, because a plain List raises no change events.
                 lstproduct.ItemsSource = mData;
                 Searchtxt = txtsearch.Text;
-                // RunWorkerAsync throws while a run is still busy, and the catch below then drops
-                // this search with no message.
                 backgroundWorker1.RunWorkerAsync();
 
             }
@@ -256,13 +256,13 @@ namespace VellaZa.Pages
                     result = client.DownloadString(CommonFunction.BASE_URL + "viaGetInvoiceList");
                 }
 
-                // When the request throws, e.Result is never set, and the completion handler's
-                // ToString then fails and is swallowed, leaving the progress bar visible.
+                // When the request throws, e.Result is never set; the error is passed on and the
+                // completion handler hides the progress bar and shows it.
                 e.Result = result;
             }
             catch (Exception ex)
             {
-
+                throw;
             }
         }
 
@@ -336,9 +336,14 @@ namespace VellaZa.Pages
         {
             try
             {
-                var values = e.Result.ToString();
                 pgrinvoice.Visibility = Visibility.Hidden;
                 pgrinvoicedwn.Visibility = Visibility.Hidden;
+                if (e.Error != null || e.Result == null)
+                {
+                    MessageBox.Show(e.Error != null ? e.Error.Message : "Unable to load data. Please try again.");
+                    return;
+                }
+                var values = e.Result.ToString();
                 if (download)
                 {
                     MessageBox.Show(values);

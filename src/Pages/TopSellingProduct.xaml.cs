@@ -60,6 +60,8 @@ namespace VellaZa.Pages
         {
             try
             {
+                if (backgroundWorker1.IsBusy)
+                    return;
                 download = false;
                 // The list is cleared before the fetch, so a failed or short reply leaves the list
                 // empty.
@@ -69,8 +71,6 @@ namespace VellaZa.Pages
                 lstproduct.ItemsSource = null;
                 lstproduct.ItemsSource = mData;
                 Searchtxt = txtsearch.Text;
-                // A click while a request is still running makes RunWorkerAsync throw. The catch
-                // swallows it, so that click does nothing.
                 backgroundWorker1.RunWorkerAsync();
             }
             catch (Exception ex)
@@ -183,7 +183,7 @@ namespace VellaZa.Pages
             }
             catch (Exception ex)
             {
-                
+                throw;
             }
         }
 
@@ -210,6 +210,10 @@ namespace VellaZa.Pages
         }
         private void textbox1_MouseLeftButtonDownLadInvoice(object sender, MouseButtonEventArgs e)
         {
+            if (backgroundWorker1.IsBusy)
+            {
+                return;
+            }
             download = true;
             try
             {
@@ -241,9 +245,14 @@ namespace VellaZa.Pages
         {
             try
             {
-                string responsebody = e.Result.ToString();
                 pgrinvoice.Visibility = Visibility.Collapsed;
                 pgrinvoicedwn.Visibility = Visibility.Collapsed;
+                if (e.Error != null)
+                {
+                    MessageBox.Show(e.Error.Message);
+                    return;
+                }
+                string responsebody = e.Result.ToString();
                 if (download)
                 {
                     MessageBox.Show(responsebody);

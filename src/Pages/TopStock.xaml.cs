@@ -55,6 +55,8 @@ namespace VellaZa.Pages
         {
             try
             {
+                if (backgroundWorker1.IsBusy)
+                    return;
                 download = false;
                 mData.Clear();
                 // Clears the shown list before the new fetch, using the same null-then-reassign
@@ -62,8 +64,6 @@ namespace VellaZa.Pages
                 lstproduct.ItemsSource = null;
                 lstproduct.ItemsSource = mData;
                 Searchtxt = txtsearch.Text;                
-                // RunWorkerAsync throws while a fetch is still running. The catch turns such a
-                // click into a no-op.
                 backgroundWorker1.RunWorkerAsync();
 
             }
@@ -157,13 +157,13 @@ namespace VellaZa.Pages
                 String Response = "";
                 Response = wc.DownloadString(CommonFunction.BASE_URL + "viaGetTopStocks");
                 // The raw reply is handed to RunWorkerCompleted. If the call throws, the exception
-                // is swallowed here and Result stays null.
+                // is passed on to RunWorkerCompleted as Error.
                 e.Result = Response;  
 
             }
             catch (Exception)
             {
-
+                throw;
             }
         }
 
@@ -190,6 +190,8 @@ namespace VellaZa.Pages
         }
         private void textbox1_MouseLeftButtonDownLadInvoice(object sender, MouseButtonEventArgs e)
         {
+            if (backgroundWorker1.IsBusy)
+                return;
             download = true;
             try
             {
@@ -221,12 +223,16 @@ namespace VellaZa.Pages
         {
             try
             {
-                // A null Result makes this throw into the catch, so nothing below runs for a
-                // failed request.
-                string contents = e.Result.ToString();
-
+                // The progress bars are hidden first; a failed request shows its error and stops
+                // here.
                 pgrinvoice.Visibility = Visibility.Collapsed;
                 pgrinvoicedwn.Visibility = Visibility.Collapsed;
+                if (e.Error != null)
+                {
+                    MessageBox.Show(e.Error.Message);
+                    return;
+                }
+                string contents = e.Result.ToString();
                 if (download == true)
                 {
                     MessageBox.Show(contents);

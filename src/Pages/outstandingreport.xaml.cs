@@ -53,6 +53,8 @@ namespace VellaZa.Pages
         {
             try
             {
+                if (backgroundWorker1.IsBusy)
+                    return;
                 download = false;
                 // The list is emptied and rebound before the request, so old rows vanish while the
                 // new search runs.
@@ -174,6 +176,7 @@ namespace VellaZa.Pages
             }
             catch (Exception ex)
             {
+                throw;
             }
         }
 
@@ -200,11 +203,13 @@ namespace VellaZa.Pages
         {
             // The flag must be set before the worker starts, since DoWork and RunWorkerCompleted
             // both read it.
+            if (backgroundWorker1.IsBusy)
+            {
+                return;
+            }
             download = true;
             try
             {
-                // RunWorkerAsync throws if the worker is still busy; that exception ends up in the
-                // catch below.
                 backgroundWorker1.RunWorkerAsync();
             }
             catch (Exception ex)
@@ -382,7 +387,9 @@ namespace VellaZa.Pages
             }
             catch (Exception EX)
             {
-
+                pgrinvoice.Visibility = Visibility.Hidden;
+                pgrinvoicedwn.Visibility = Visibility.Hidden;
+                MessageBox.Show(e.Error != null ? e.Error.Message : EX.Message);
             }
             finally
             {

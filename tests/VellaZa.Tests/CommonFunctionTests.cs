@@ -21,6 +21,7 @@ namespace VellaZa.Tests
         {
             Assert.Equal(CommonFunction.ConvertMyDecimalword(14), CommonFunction.ConvertMyDecimalword(13.5m));
             Assert.Equal("3000000000", CommonFunction.ConvertMyDecimalword(3000000000m));
+            Assert.Equal("1500000000", CommonFunction.ConvertMyDecimalword(1500000000m));
         }
 
         [Theory]
@@ -79,7 +80,7 @@ namespace VellaZa.Tests
                 Assert.Equal(code, CommonFunction.billPTypeStr(CommonFunction.billPType(code)));
             Assert.Equal("Unpaid", CommonFunction.billPType(0));
             Assert.Equal(6, CommonFunction.billPTypeStr("Credit Card"));
-            Assert.Equal(1, CommonFunction.billPTypeStr("Store Credit"));
+            Assert.Equal(29, CommonFunction.billPTypeStr("Store Credit"));
             Assert.Equal(1, CommonFunction.billPTypeStr(null));
         }
 
