@@ -8,7 +8,7 @@ using Xunit;
 
 namespace VellaZa.Tests
 {
-    // Billing stores these strings with JsonConvert (MainWindow_10, Exchange.4); InvoiceViewOffline
+    // Billing stores these strings with JsonConvert (MainWindow.GenerateOrder, Exchange.GenerateOrder); InvoiceViewOffline
     // reads them back with JavaScriptSerializer as dynamic, by key, behind the same IsDecimal/IsNumber
     // filters. Its readers live inside the window, so the reading is repeated here as it is written there.
     public class InvoiceJsonTests
