@@ -11,7 +11,7 @@ using WindowPosPL;
 namespace VellaZa
 {
     /// <summary>
-    /// Product entry of the exchange screen, as on the billing screen (MainWindow.6.xaml.cs): find a
+    /// Product entry of the exchange screen, as on the billing screen (MainWindow.ProductEntry.cs): find a
     /// product in the local products, fill the add-product popup, add the line; open an invoice line
     /// to enter the quantity returned; total the bill.
     /// </summary>
