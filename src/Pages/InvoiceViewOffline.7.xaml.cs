@@ -1,8 +1,0 @@
-using System.Windows;
-
-namespace VellaZa.Pages
-{
-    public partial class InvoiceViewOffline : Window
-    {
-    }
-}
