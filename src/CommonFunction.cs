@@ -139,13 +139,13 @@ namespace VellaZa
             }
             int t = 0;
 
-            int nofTheamm = 0;
+            int restNonZero = 0;
 
             string numword = String.Empty;
 
             // Indexed by digit position from the right, in the Indian grouping (thousand, lakh,
             // crore), not by thousands.
-            string[] zeors = new string[]
+            string[] placeNames = new string[]
             {
                 "Ones",
                 "Ten",
@@ -162,7 +162,7 @@ namespace VellaZa
 
             char[] chararray = number_str.ToCharArray();
 
-            // After reversing, chararray[i] is the digit worth 10^i, so index i matches zeors[i].
+            // After reversing, chararray[i] is the digit worth 10^i, so index i matches placeNames[i].
             Array.Reverse(chararray);
 
             for (int i = chararray.Length - 1; i >= 0; i--)
@@ -175,7 +175,7 @@ namespace VellaZa
                     {
                         if (int.Parse(chararray[i - 1].ToString()) == 0)
                         {
-                            numword = numword + CommonFunction.getNumberStringty(int.Parse(chararray[i].ToString())) + " " + zeors[i - 1] + " ";
+                            numword = numword + CommonFunction.getNumberStringty(int.Parse(chararray[i].ToString())) + " " + placeNames[i - 1] + " ";
                         }
                         else
                         {
@@ -239,27 +239,27 @@ namespace VellaZa
                     else if (t == 0)
                     {
 
-                        // Scans this and all lower digits; nofTheamm is set if any is nonzero, and
+                        // Scans this and all lower digits; restNonZero is set if any is nonzero, and
                         // the loop ends early once the remainder is all zeros.
                         for (int h = i; h >= 0; h--)
                         {
                             if (int.Parse(chararray[h].ToString()) != 0)
                             {
-                                nofTheamm = 1;
+                                restNonZero = 1;
                             }
                         }
 
 
-                        if (nofTheamm == 1 && int.Parse(chararray[i].ToString()) != 0)
+                        if (restNonZero == 1 && int.Parse(chararray[i].ToString()) != 0)
                         {
                             // Worked example: 1234 gives "One Thousand Two Hundred Thirty Four".
-                            numword = numword + CommonFunction.getNumberString(int.Parse(chararray[i].ToString())) + " " + zeors[i] + " ";
-                            nofTheamm = 0;
+                            numword = numword + CommonFunction.getNumberString(int.Parse(chararray[i].ToString())) + " " + placeNames[i] + " ";
+                            restNonZero = 0;
                         }
-                        else if (nofTheamm == 0)
+                        else if (restNonZero == 0)
                         {
 
-                            nofTheamm = 0;
+                            restNonZero = 0;
                             break;
                         }
                         continue;
@@ -268,7 +268,7 @@ namespace VellaZa
                     {
                         // The group name follows a tens pair, e.g. 15000 gives "Fifteen  Thousand"
                         // with a doubled space.
-                        numword = numword + " " + zeors[i] + " ";
+                        numword = numword + " " + placeNames[i] + " ";
                         t = 0;
                     }
 
