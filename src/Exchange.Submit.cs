@@ -774,7 +774,7 @@ namespace VellaZa
                 // added to lstsplitbill.
                 if (TendorAmt < payAmt)
                 {
-                    paidAmt = Math.Round((decimal)TendorAmt, 2);
+                    paidAmt = Math.Round(TendorAmt, 2);
                 }
                 if (pType == 6)
                 {
