@@ -188,8 +188,6 @@ namespace VellaZa
                     this.objresult = objresult;
                     InitializeComponent();
 
-                    System.Diagnostics.Debug.WriteLine("Home Page");
-
                    
                     objSql = new DbConnection(0);
                     txtpendingupload.Text = objSql.getPendingOrdersCount() + "";
