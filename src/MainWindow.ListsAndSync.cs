@@ -495,7 +495,8 @@ namespace VellaZa
         private void Button_Click_synTeam(object sender, RoutedEventArgs e)
         {
 
-            backgroundWorkerTeam.RunWorkerAsync();
+            if (!backgroundWorkerTeam.IsBusy)
+                backgroundWorkerTeam.RunWorkerAsync();
           
         }
 
@@ -513,7 +514,8 @@ namespace VellaZa
         {
 
 
-            backgroundWorkerParty.RunWorkerAsync();
+            if (!backgroundWorkerParty.IsBusy)
+                backgroundWorkerParty.RunWorkerAsync();
             SyncOutletDetails.BackgroundWorkerForm();
         }
 
@@ -560,7 +562,8 @@ namespace VellaZa
 
         private void Button_Click_synProduct(object sender, RoutedEventArgs e)
         {
-            backgroundWorkerProduct.RunWorkerAsync();
+            if (!backgroundWorkerProduct.IsBusy)
+                backgroundWorkerProduct.RunWorkerAsync();
         }
 
         private void Button_Click_synProductAll(object sender, RoutedEventArgs e)

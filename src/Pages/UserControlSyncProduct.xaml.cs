@@ -66,12 +66,14 @@ namespace VellaZa.Pages
 
         private void Button_Click_synTeam(object sender, RoutedEventArgs e)
         {
-            backgroundWorkerTeam.RunWorkerAsync();
+            if (!backgroundWorkerTeam.IsBusy)
+                backgroundWorkerTeam.RunWorkerAsync();
         }
 
         private void Button_Click_synParty(object sender, RoutedEventArgs e)
         {
-            backgroundWorkerParty.RunWorkerAsync();
+            if (!backgroundWorkerParty.IsBusy)
+                backgroundWorkerParty.RunWorkerAsync();
         }
 
 
@@ -81,7 +83,8 @@ namespace VellaZa.Pages
         /// </summary>
         private void Button_Click_synProduct(object sender, RoutedEventArgs e)
         {
-            backgroundWorkerProduct.RunWorkerAsync();
+            if (!backgroundWorkerProduct.IsBusy)
+                backgroundWorkerProduct.RunWorkerAsync();
             SyncOutletDetails.BackgroundWorkerForm();
         }
 
