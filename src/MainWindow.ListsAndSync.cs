@@ -660,9 +660,10 @@ namespace VellaZa
             }
             catch (Exception ex)
             {
-                // This handler runs on a worker thread; the failure text is shown, e.Result stays
-                // unset, and the completion handler then fails on e.Result.ToString() and skips
+                // This handler runs on a worker thread; the failure text is shown, e.Result is
+                // cleared, and the completion handler then fails on e.Result.ToString() and skips
                 // the date update.
+                e.Result = null;
                 System.Windows.MessageBox.Show(ex.ToString());  
             }
         }
@@ -758,6 +759,7 @@ namespace VellaZa
             }
             catch (Exception ex)
             {
+                e.Result = null;
                 System.Windows.MessageBox.Show(ex.ToString());
             }
         }
@@ -872,6 +874,7 @@ namespace VellaZa
             }
             catch (Exception ex)
             {
+                e.Result = null;
                 System.Windows.MessageBox.Show(ex.ToString());
             }
         }

@@ -167,9 +167,10 @@ namespace VellaZa.Pages
             }
             catch (Exception ex)
             {
-                // MessageBox.Show is called here on the worker thread. e.Result stays unset, so
+                // MessageBox.Show is called here on the worker thread. e.Result is cleared, so
                 // the completed handler's length test fails and the last sync time is left
-                // unchanged.
+                // unchanged even when the download itself succeeded.
+                e.Result = null;
                 MessageBox.Show(ex.ToString());
             }
 
@@ -260,6 +261,7 @@ namespace VellaZa.Pages
             }
             catch (Exception ex)
             {
+                e.Result = null;
                 MessageBox.Show(ex.ToString());
             }
 
@@ -376,6 +378,7 @@ namespace VellaZa.Pages
             }
             catch (Exception ex)
             {
+                e.Result = null;
                 MessageBox.Show(ex.ToString());
             }
 
