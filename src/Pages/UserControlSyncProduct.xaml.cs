@@ -240,9 +240,9 @@ namespace VellaZa.Pages
 
                     Client.QueryString.Add("Userid", Userid);
                     Client.QueryString.Add("Tokenkey", Key);
-                    // The team request reuses the product LastSyncDate. There is no separate team
-                    // date field.
-                    Client.QueryString.Add("LastSyncDate", LastSyncDate);
+                    // Employees are always fetched in full, as on the billing screen; the product
+                    // date does not say what changed since the last team sync.
+                    Client.QueryString.Add("LastSyncDate", "");
                     var Result = Client.DownloadString(CommonFunction.BASE_URL + "viasyncEmployee");
                     e.Result = Result;
                     if (Result.Length > 10)
