@@ -59,7 +59,7 @@ namespace VellaZa.Pages
                     Print();
                 }
             }
-            catch (System.Exception) { }
+            catch (System.Exception ex) { MessageBox.Show(ex.Message); }
         }
 
         private void Button_Click_genrateinvoice(object sender, RoutedEventArgs e)
