@@ -836,14 +836,14 @@ namespace VellaZa.Pages
         }
 
         /// <summary>
-        /// Writes grdprint to an XPS file at the fixed path, which File.Create creates or
+        /// Writes grdprint to an XPS file in the temp folder, which File.Create creates or
         /// overwrites. It then offers the first document to the print dialog.
         /// </summary>
         public void PrintDynamic()
         {
 
             //1. Create a stream, which will be the place you are storing the XPS
-            using (System.IO.FileStream outStream = System.IO.File.Create(@"E:\Test3.xps"))
+            using (System.IO.FileStream outStream = System.IO.File.Create(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "Test3.xps")))
             {
                 // 3. Open a Package from the stream just opened
                 System.IO.Packaging.Package package = System.IO.Packaging.Package.Open(outStream, System.IO.FileMode.Create);
