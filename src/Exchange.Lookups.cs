@@ -412,6 +412,7 @@ namespace VellaZa
             base.IsHitTestVisible = false;
             Opacity = 0.5;
             popState.IsOpen = true;
+            isselectedState = false;
             FillStateList();
             txtsearchdstate.Focus();
         }

@@ -85,8 +85,9 @@ namespace VellaZa
                     this.Opacity = 1;
 
                     popState.IsOpen = false;
-                    // Set before txtsate changes would run any handler, so the next text change
-                    // skips FillStateList once instead of reopening the search results.
+                    // txtsate has no text-changed handler, so nothing uses the flag until the
+                    // search box changes; OpenStatePopUp clears it, so a new search filters from
+                    // its first keystroke.
                     isselectedState = true;
                     txtpincode.Focus();
 

@@ -342,9 +342,8 @@ namespace VellaZa
             try
             {
 
-                // When a state was just picked, SelectState sets the box text and this flag, so
-                // the list is not refilled for that change; the flag is reset for the next
-                // keystroke.
+                // SelectState sets this flag when a state is picked, and OpenStatePopUp clears
+                // it, so a new search filters from its first keystroke.
                 if(!isselectedState)
                     FillStateList();
 
@@ -457,8 +456,7 @@ namespace VellaZa
             SelectState();
         }
         /// <summary>
-        /// Sets the state text, closes the popup and moves on to the pin code field;
-        /// isselectedState stops the text change from reopening the list.
+        /// Sets the state text, closes the popup and moves on to the pin code field.
         /// </summary>
         private void SelectState()
         {

@@ -621,6 +621,7 @@ namespace VellaZa
             this.IsHitTestVisible = false;
             this.Opacity = 0.5;
             popState.IsOpen = true;
+            isselectedState = false;
             FillStateList();
             txtsearchdstate.Focus();
         }
